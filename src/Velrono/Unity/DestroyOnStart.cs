@@ -1,0 +1,7 @@
+namespace Velrono.Unity {
+    public class DestroyOnStart : MyMonoBehaviour {
+        void Start() {
+            suicide();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Velrono.Unity.Utils {
+
+	/// <summary>
+	/// An empty marker component.
+	/// </summary>
+	public class ObjectComment : MonoBehaviour {
+	}
+
+
+}

@@ -1,0 +1,19 @@
+using System.Collections;
+using Velrono.Unity.Network;
+using Velrono.Unity.Utils;
+
+namespace Zalriro
+{
+	public class BuyBaitRequest : HttpRequest
+    {
+		public BuyBaitRequest (string v1) : base(GameConfig.Game_Server_Url + "/BuyBait")
+		{
+			// Uses the SessionId of PlayerData at construction time.
+			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			Body ["Data"] = new Hashtable
+			{
+				{"BaitId", v1},
+			};
+        }
+    }
+}

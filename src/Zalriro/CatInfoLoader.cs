@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using Velrono;
+using Velrono.Unity;
+using UniRx;
+
+namespace Zalriro
+{
+    /// <summary>
+    /// Loads synchronously from Resources. Each method returns an observable that emits one value.
+    /// </summary>
+    public class CatInfoLoader{
+        public static IObservable<CatInfo> load(string id){
+            // The path is relative to a Resources folder. For id "x" it is "Assets/x/CatInfo". A
+            // missing asset emits null.
+            var obj = Resources.Load<CatInfo> ("Assets/" + id+"/CatInfo");
+            return Observable.Return(obj);
+        }
+
+        public static IObservable<CatController> loadCatController(string id){
+            var obj = Resources.Load<GameObject> ("Assets/" + id+"/Cat");
+            return Observable.Return(obj.GetComponent<CatController> ());
+        }
+
+        /// <summary>
+        /// Loads the same "Cat" prefab as loadCatController and reads a different component from
+        /// it.
+        /// </summary>
+        public static IObservable<CatAnimationController> loadCatAnimationController(string id){
+            var obj = Resources.Load<GameObject> ("Assets/" + id+"/Cat");
+            return Observable.Return(obj.GetComponent<CatAnimationController> ());
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections;
+using Velrono.Unity.Network;
+using Velrono.Unity.Utils;
+
+namespace Zalriro
+{
+	public class CompleteRewardCodeRequest : HttpRequest
+    {
+		public CompleteRewardCodeRequest (string v1) : base(GameConfig.Game_Server_Url + "/CompleteRewardCode")
+		{
+			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			// The code is sent exactly as given, with no trimming or case change.
+			Body ["Data"] = new Hashtable
+			{
+				{"InputCode", v1},
+			};
+        }
+    }
+}

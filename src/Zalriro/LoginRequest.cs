@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+using Velrono.Unity.Network;
+using Velrono.Unity.Utils;
+using Velrono.Unity.Extensions;
+/// <summary>
+/// ログインリクエスト
+/// </summary>
+namespace Zalriro
+{
+	public class LoginRequest : HttpRequest
+	{
+	    public LoginRequest(string v1)
+	        : base(GameConfig.Game_Server_Url + "/Login")
+	    {
+	        Body["SessionId"] = Velrono.Unity.Utils.UniqueComponent<gv>.Instance.SessionId;
+			Body["Data"] = new Hashtable{
+						{"SocialPlatformId", v1},
+						{"SystemInfo", SystemInfoExtensions.ToHashtable()},
+					};
+
+	    }
+
+	}
+}

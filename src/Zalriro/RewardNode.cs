@@ -1,0 +1,24 @@
+using UnityEngine;
+using Velrono.Unity;
+using UnityEngine.UI;
+
+namespace Zalriro
+{
+	public class RewardNode : MyMonoBehaviour
+	{
+		[SerializeField] private Text Name = null;
+		[SerializeField] private Text Level = null;
+		[SerializeField] private GameObject Complete = null;
+
+		public static void create(GameObject parent, gv.EventReward reward, gv.UserEventInfo userEventInfo)
+        {
+            RewardNode node = DynamicMenuNode.create<RewardNode>(null, parent);
+
+			node.Name.text = reward.Name;
+			node.Level.text = reward.Condition.getMessage();
+
+			// Marks the reward done when the player's beat level meets its condition.
+			node.Complete.SetActive(reward.Condition.isAchievement(userEventInfo.BeatLevel));
+        }
+	}
+}
