@@ -1,4 +1,6 @@
+using System;
 using UnityEngine.UI;
+using Zalriro;
 
 namespace UniRx
 {
@@ -8,7 +10,7 @@ namespace UniRx
 		/// Plays the named menu sound on each click before subscribers run. A null from playMenuSFX
 		/// means no sound is played.
 		/// </summary>
-		public static IObservable<Unit> onClickAndSoundPlayAsObservable(this Button button,string name)
+		public static IObservable<Unit> onClickAndSoundPlayAsObservable(this Button button,string name = SoundPlayer.SFX.Ok)
 		{
 			return button.OnClickAsObservable()
 			             .Do(_ =>

@@ -8,8 +8,8 @@ namespace Zalriro
     {
 		public BuyBaitRequest (string v1) : base(GameConfig.Game_Server_Url + "/BuyBait")
 		{
-			// Uses the SessionId of PlayerData at construction time.
-			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			// Uses the SessionId of gv at construction time.
+			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body ["Data"] = new Hashtable
 			{
 				{"BaitId", v1},

@@ -8,7 +8,7 @@ namespace Zalriro
     {
 		public BuyItemRequest (string v1,string v2,string v3,string v4,int v5) : base(GameConfig.Game_Server_Url + "/BuyItem")
 		{
-			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			// Store receipt fields are passed through as strings, with Platform sent as an int.
 			Body ["Data"] = new Hashtable
 			{

@@ -1,5 +1,4 @@
 using Velrono.Unity;
-using Library_SpriteStudio.KeyFrame;
 using Library_SpriteStudio.Utility;
 using System;
 using UniRx;

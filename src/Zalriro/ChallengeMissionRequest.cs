@@ -8,7 +8,7 @@ namespace Zalriro
     {
 		public ChallengeMissionRequest (string v1,int v2,int v3,int v4,string v5) : base(GameConfig.Game_Server_Url + "/ChallengeMission")
 		{
-			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			// StageId is a string while the other selectors are ints.
 			Body ["Data"] = new Hashtable
 			{

@@ -8,7 +8,7 @@ namespace Zalriro
     {
 		public CompleteRewardCodeRequest (string v1) : base(GameConfig.Game_Server_Url + "/CompleteRewardCode")
 		{
-			Body ["SessionId"] = UniqueComponent<PlayerData>.Instance.SessionId;
+			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			// The code is sent exactly as given, with no trimming or case change.
 			Body ["Data"] = new Hashtable
 			{

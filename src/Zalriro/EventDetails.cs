@@ -86,7 +86,7 @@ namespace Zalriro
                     // that opens the in-game ranking even for rmc music.
                     if (IsRmc)
                     {
-                        Application.OpenURL(GameConfig.Jalnerel_App_URL_Scheme_Name);
+                        Application.OpenURL(GameConfig.Round1_App_URL_Scheme_Name);
                     }
                     else
                     {

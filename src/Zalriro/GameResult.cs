@@ -5,7 +5,6 @@ using Velrono;
 using Velrono.Unity.Utils;
 using Velrono.Unity;
 using Velrono.Unity.Extensions;
-using Velrono.Unity.Model;
 using Zalriro.Helper;
 using Zalriro;
 using UniRx;

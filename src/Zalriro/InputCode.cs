@@ -1,7 +1,5 @@
 using UnityEngine.SceneManagement;
 using UniRx;
-using Stores;
-using DeskCatsEx;
 using Velrono.Unity;
 using Velrono.Unity.Utils;
 using UnityEngine;
@@ -9,9 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Linq;
 using System.Text;
-using RMC.Core.Messaging;
-using RMC.Core.Messaging.Impl;
-using RMC.Unity.Messaging;
 using Zalriro.Helper;
 namespace Zalriro
 {

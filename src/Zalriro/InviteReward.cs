@@ -1,15 +1,10 @@
 using UnityEngine.SceneManagement;
 using UniRx;
-using Stores;
-using DeskCatsEx;
 using Velrono.Unity;
 using Velrono.Unity.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using RMC.Core.Messaging;
-using RMC.Core.Messaging.Impl;
-using RMC.Unity.Messaging;
 namespace Zalriro
 {
     /// <summary>

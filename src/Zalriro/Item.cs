@@ -1,12 +1,7 @@
 using UnityEngine;
 using UniRx;
-using Stores;
-using DeskCatsEx;
 using Velrono.Unity.Utils;
 using System;
-using RMC.Core.Messaging;
-using RMC.Core.Messaging.Impl;
-using RMC.Unity.Messaging;
 namespace Zalriro
 {
     /// <summary>

@@ -1,13 +1,8 @@
 using UnityEngine;
 using UniRx;
-using Stores;
-using DeskCatsEx;
 using Velrono.Unity.Utils;
 using System.Linq;
 using System;
-using RMC.Core.Messaging;
-using RMC.Core.Messaging.Impl;
-using RMC.Unity.Messaging;
 using Zalriro.Helper;
 namespace Zalriro
 {

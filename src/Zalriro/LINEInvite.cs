@@ -2,13 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UniRx;
-using Stores;
-using DeskCatsEx;
 using Velrono.Unity;
 using Velrono.Unity.Utils;
-using RMC.Core.Messaging;
-using RMC.Core.Messaging.Impl;
-using RMC.Unity.Messaging;
 namespace Zalriro
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Velrono.Helper.Enum;
 using Velrono.Unity.Network;
 using Velrono.Unity.Utils;
 using Velrono.Extensions;
@@ -18,7 +17,7 @@ namespace Zalriro
 			:
 		base(GameConfig.Game_Server_Url + "/LotteryLuckyChance")
 		{
-        	Body["SessionId"] = UniqueComponent<GameManager>.Instance.SessionId;
+        	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
 				{"StageId", v1},

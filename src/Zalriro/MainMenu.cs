@@ -5,6 +5,7 @@ using UniRx;
 using System.Collections.Generic;
 using System.Linq;
 using Velrono;
+using Velrono.Unity;
 using Velrono.Unity.Utils;
 using Zalriro.Helper;
 

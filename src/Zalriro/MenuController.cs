@@ -8,7 +8,6 @@ namespace Zalriro
 	using Velrono.Unity.Utils;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using Transition = Velrono.Unity.SceneManager.Transition;
 	using UniRx;
 	using Zalriro.Helper;
 
@@ -552,7 +551,7 @@ namespace Zalriro
 				"ねこびチケット", 
 				message,
 				selected => {
-					if (selected == MessageBox.Selected.YES)
+					if (selected == MessageBox.Selected.Yes)
 					{
 						UniqueComponent<NowLoading>.Instance.show();
 						// Balance is requested before the content so HandleEarnedCurrency can

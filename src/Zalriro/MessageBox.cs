@@ -96,8 +96,8 @@ namespace Zalriro
 		/// </summary>
 		private void hide(Selected selected) {
 			this.gameObject.ScaleTo(
-				xScale: 2,
-				yScale: 0,
+				width : 2,
+				height: 0,
 				time  : 0.5f,
 				handler: () => {
 					deactivate();
@@ -106,7 +106,7 @@ namespace Zalriro
 						Handler(selected);
 					}
 				}, 
-				isAnimationCurve: true
+				isIgnoreTimescale: true
 			);
 		}
 

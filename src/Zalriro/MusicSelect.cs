@@ -9,7 +9,6 @@ using Velrono.Unity.Utils;
 using System.Collections.Generic;
 
 using Zalriro.Helper;
-using Constants;
 
 namespace Zalriro {
 	/// <summary>
@@ -132,7 +131,7 @@ namespace Zalriro {
 				SelectedMusic.Id,
 				difficulity,
 				( MessageBox.Selected selected ) => {
-					if ( selected == MessageBox.Selected.YES ) {
+					if ( selected == MessageBox.Selected.Yes ) {
 						NowLoading.Instance.show();
 
 						// Picks item type 5 when any limited cat food is held, otherwise 0, as the
@@ -156,7 +155,7 @@ namespace Zalriro {
 					}
 				},
 				( MessageBox.Selected selected ) => {
-					if ( selected == MessageBox.Selected.YES ) {
+					if ( selected == MessageBox.Selected.Yes ) {
 						MenuController.Instance.toFoodShop();
 					}
 				},
@@ -179,7 +178,7 @@ namespace Zalriro {
 						invalidItemNote );
 
 					MessageBox.Instance.yesNo( "かくにん", message, ( MessageBox.Selected selected ) => {
-						if ( selected == MessageBox.Selected.YES ) {
+						if ( selected == MessageBox.Selected.Yes ) {
 							CommonUI.Instance.enableClickGuard();
 							gv.Instance.CurrentMusicId = SelectedMusic.Id;
 							SceneCoordinator.Instance.toGame();

@@ -41,15 +41,15 @@ namespace Zalriro {
             // Each bait button maps to the Catmint variant when Type is Catmint, otherwise to the
             // FeatherToy variant.
             FreeBait.onClickAndSoundPlayAsObservable("Button")
-                    .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Catmint_Free : gv.BaitType.FeatherToy_Free))
+                    .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Free : gv.BaitType.Normal_Feather_Toy))
                     .AddTo(this);
 
             EventBait.onClickAndSoundPlayAsObservable("Button")
-                     .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Catmint_Event : gv.BaitType.FeatherToy_Event))
+                     .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Event : gv.BaitType.Great_Feather_Toy))
                      .AddTo(this);
 
             PurchaseBait.onClickAndSoundPlayAsObservable("Button")
-                        .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Catmint_Purchase : gv.BaitType.FeatherToy_Purchase))
+                        .Subscribe(a => setId(Type == Item.Type.Catmint ? gv.BaitType.Purchase : gv.BaitType.Premium_Feather_Toy))
                         .AddTo(this);
         }
 

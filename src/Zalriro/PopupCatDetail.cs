@@ -1,5 +1,4 @@
 using Velrono.Unity;
-using Velrono.Unity.Loader;
 using Velrono.Unity.Utils;
 using UniRx;
 using UnityEngine;

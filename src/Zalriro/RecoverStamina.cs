@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Velrono.Helper.Enum;
 using Velrono.Unity.Network;
 using Velrono.Unity.Utils;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ namespace Zalriro
 			:
 		base(GameConfig.Game_Server_Url + "/RecoverStamina")
 		{
-        	Body["SessionId"] = UniqueComponent<GameManager>.Instance.SessionId;
+        	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
 				{"ItemType", v1},

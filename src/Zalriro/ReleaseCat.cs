@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Velrono.Helper.Enum;
 using Velrono.Unity.Network;
 using Velrono.Unity.Utils;
 using System.Collections.Generic;
@@ -18,7 +17,7 @@ namespace Zalriro
 			:
 		base(GameConfig.Game_Server_Url + "/ReleaseCat")
 		{
-        	Body["SessionId"] = UniqueComponent<GameManager>.Instance.SessionId;
+        	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
 				{"CatId", v1},

@@ -115,6 +115,11 @@ namespace Zalriro
             Cat.gameObject.SetActive(false);
 		}
 
+		public void setLockIcon(bool isLock)
+		{
+			Lock.SetActive(isLock);
+		}
+
 		public void openDictionary()
 		{
             Lock.gameObject.SetActive(false);

@@ -1,4 +1,4 @@
-using SmartLocalization;
+using System;
 using UniRx;
 
 namespace Zalriro

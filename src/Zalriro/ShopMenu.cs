@@ -20,7 +20,7 @@ namespace Zalriro
         void Start()
         {
             // ガチャ情報一覧の生成
-            foreach (var rateTable in UniqueComponent<ZalriroDatabase>.Instance.RateTables)
+            foreach (var rateTable in UniqueComponent<gv>.Instance.RateTables)
             {
                 // Nodes are added in the order RateTables lists them.
                 ItemShopNode.create(ShopNodeParent, rateTable);

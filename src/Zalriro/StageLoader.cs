@@ -1,4 +1,4 @@
-using RMCLibrary;
+using System;
 using Zalriro.Helper;
 using UniRx;
 using UnityEngine;

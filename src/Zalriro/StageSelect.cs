@@ -14,7 +14,7 @@ namespace Zalriro
     /// Stage select screen that shows the name, beat level, gauge, obtainable cats and remaining
     /// time of the selected released stage.
     /// </summary>
-    public class StageSelect : UniqueComponent<MusicSelect>
+    public class StageSelect : UniqueComponent<StageSelect>
     {
         const int Max_Beat_Level = 9;
 
@@ -41,7 +41,7 @@ namespace Zalriro
 
         void changeSelectStageIndex(int diff)
         {
-            UniqueComponent<GameSystem>.Instance.StageSelector.add(diff);
+            UniqueComponent<gv>.Instance.StageSelector.add(diff);
         }
 
         void onReleasedStagesInitialized(IReadOnlyReactiveCollection<UserStageInfo> releasedStages)
@@ -58,7 +58,7 @@ namespace Zalriro
             // NewStageIndex indexes all released stages but is counted from Normal ones only, so
             // this assumes Normal stages come first in ReleasedStages; a count of zero gives -1
             // here.
-            bool isNew = (UniqueComponent<GameSystem>.Instance.ReleasedStages[NewStageIndex].StageId == stageInfo.StageId);
+            bool isNew = (UniqueComponent<gv>.Instance.ReleasedStages[NewStageIndex].StageId == stageInfo.StageId);
             New.SetActive(isNew);
 
             LimitTimeParent.SetActive(stageInfo.Category != UserStageInfo.StageCategory.Normal);
@@ -126,7 +126,7 @@ namespace Zalriro
             /// 拾得ネコリスト
             /// 解放済みのステージのみ対象
             this.EncounterableCatInfos =
-                UniqueComponent<GameSystem>.Instance
+                UniqueComponent<gv>.Instance
                     .onActiveReleasedStagesAsync()
                         .SelectMany(releasedStages =>
                             Observable.WhenAll(
@@ -148,7 +148,7 @@ namespace Zalriro
             /// 超レアネコリスト
             /// 解放済みのステージのみ対象
             this.EncounterableRareCatInfos =
-                UniqueComponent<GameSystem>.Instance
+                UniqueComponent<gv>.Instance
                     .onActiveReleasedStagesAsync()
                         .SelectMany(releasedStages =>
                             Observable.WhenAll(
@@ -168,7 +168,7 @@ namespace Zalriro
             /// ステージ情報
             /// 解放済みのステージのみ対象
             this.StageInfos =
-                UniqueComponent<GameSystem>.Instance
+                UniqueComponent<gv>.Instance
                     .onActiveReleasedStagesAsync()
                         .SelectMany(releasedStages =>
                             Observable.WhenAll(
@@ -185,13 +185,13 @@ namespace Zalriro
                     .AddTo(this);
 
             /// ステージ変更情報
-            UniqueComponent<GameSystem>.Instance
+            UniqueComponent<gv>.Instance
                 .onActiveReleasedStagesAsync()
                     .Subscribe(onReleasedStagesInitialized)
                         .AddTo(this);
 
             /// ステージが変更された
-            UniqueComponent<GameSystem>.Instance
+            UniqueComponent<gv>.Instance
                 .onSelectStageAsObservable()
                     .ProcessWaiting(x =>
                         completeLoadAsync()
@@ -201,11 +201,11 @@ namespace Zalriro
 
             // Countdown for limited-time stages, recomputed every frame and ended when the next
             // stage is selected, so only one countdown feeds the text at a time.
-            UniqueComponent<GameSystem>.Instance
+            UniqueComponent<gv>.Instance
                 .onSelectStageAsObservable()
                 .Where(x => x.Category != UserStageInfo.StageCategory.Normal)
                 .SelectMany(x =>
-                    gameObject.ObserveEveryValueChanged(_ => (int)(x.LimitTime - UniqueComponent<GameSystem>.Instance.Now).TotalSeconds)
+                    gameObject.ObserveEveryValueChanged(_ => (int)(x.LimitTime - UniqueComponent<gv>.Instance.Now).TotalSeconds)
                         .Select(diffSeconds =>
                         {
                             int days = 0;
@@ -232,7 +232,7 @@ namespace Zalriro
                             return days == 0 ? String.Format("のこり\n{0:D2}:{1:D2}:{2:D2}", hours, minutes, seconds) :
                                                String.Format("のこり\n{0}日", days);
                         })
-                        .TakeUntil(UniqueComponent<GameSystem>.Instance
+                        .TakeUntil(UniqueComponent<gv>.Instance
                                    .onSelectStageAsObservable().Skip(1)
                             )
                     )

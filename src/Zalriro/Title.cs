@@ -56,7 +56,7 @@ namespace Zalriro
 
             RMCManager.getInstance().init();
 
-            string url_Scheme = UniqueComponent<GameSystem>.Instance.getUrlScheme();
+            string url_Scheme = UniqueComponent<gv>.Instance.getUrlScheme();
             int result = 0;
             string buf = string.Empty;
 
@@ -66,13 +66,13 @@ namespace Zalriro
             {
                 result = RMCManager.getInstance().rmc_app_regist(url_Scheme);
                 buf = RMCManager.getInstance().rmc_get_message();
-                UniqueComponent<GameSystem>.Instance.deleteUrlScheme();
+                UniqueComponent<gv>.Instance.deleteUrlScheme();
             }
 
-            result = RMCManager.getInstance().rmc_app_init(GameConfig.Jalnerel_Server_Url, GameConfig.Rmc_AppId, GameConfig.Version.ToString(), GameConfig.URL_Scheme_Name + "://");
+            result = RMCManager.getInstance().rmc_app_init(GameConfig.Round1_Server_Url, GameConfig.Rmc_AppId, GameConfig.Version.ToString(), GameConfig.URL_Scheme_Name + "://");
             buf = RMCManager.getInstance().rmc_get_message();
             // Only a result of 10 from the init call marks participation.
-            UniqueComponent<GameSystem>.Instance.IsParticipateRmc = (10 == result);
+            UniqueComponent<gv>.Instance.IsParticipateRmc = (10 == result);
         }
 
         void login()
@@ -93,10 +93,10 @@ namespace Zalriro
                 })
                 .Subscribe(response =>
                 {
-                    UniqueComponent<GameSystem>.Instance.login(response);
+                    UniqueComponent<gv>.Instance.login(response);
                     // The session id is stored after login so requests after the prologue carry
                     // it.
-                    UniqueComponent<GameSystem>.Instance.SessionId = response.SessionId;
+                    UniqueComponent<gv>.Instance.SessionId = response.SessionId;
 
                     SceneCoordinator.Instance.toPrologue();
 

@@ -1,7 +1,5 @@
 using Velrono.Unity;
 using Velrono.Unity.Utils;
-using RMCLibrary;
-using RMCLibrary.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

@@ -61,7 +61,7 @@ namespace Zalriro
         /// Steps run one after another, and each one's skip button is set before it starts.
         /// Cancellation is checked between steps and still signals completion.
         /// </summary>
-        private IEnumerator executeSequence(UniRx.IObserver<UniRx.Unit> observer, CancellationToken cancel)
+        private IEnumerator executeSequence(IObserver<UniRx.Unit> observer, CancellationToken cancel)
         {
 			foreach (var behaviour in Sequence)
             {

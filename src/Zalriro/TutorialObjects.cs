@@ -176,7 +176,7 @@ namespace Zalriro
         /// Completes after the first tap on the marker and forwards that tap to the real button, so
         /// the target's own click handlers still run under the click guard.
         /// </summary>
-        public IObservable<Unit> onClickTapPointAsync(Button target)
+        public System.IObservable<Unit> onClickTapPointAsync(Button target)
         {
             return TapPoint.OnClickAsObservable().Take(1)
                 .Do(_ => {
@@ -188,7 +188,7 @@ namespace Zalriro
         /// The click guard covers the screen, so any tap outside the tap point advances the
         /// message, once per subscription.
         /// </summary>
-        public IObservable<Unit> onClickMessageWindowAsync()
+        public System.IObservable<Unit> onClickMessageWindowAsync()
         {
             return Clickguard.onClickAndSoundPlayAsObservable("Button").Take(1);
         }

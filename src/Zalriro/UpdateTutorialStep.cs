@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Velrono.Helper.Enum;
 using Velrono.Unity.Network;
 using Velrono.Unity.Utils;
 using System.Collections.Generic;
@@ -18,9 +17,9 @@ namespace Zalriro
 			:
 		base(GameConfig.Game_Server_Url + "/UpdateTutorialStep")
 		{
-        	// The session id is read from the GameManager singleton when the request is built, so
+        	// The session id is read from the gv singleton when the request is built, so
         	// it must already be set by then.
-        	Body["SessionId"] = UniqueComponent<GameManager>.Instance.SessionId;
+        	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
 			};

@@ -1,7 +1,6 @@
 #pragma warning disable 660,661
 namespace Zalriro
 {
-	using Velrono.Unity.Rest;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

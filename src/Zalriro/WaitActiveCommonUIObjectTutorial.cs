@@ -1,4 +1,3 @@
-using Velrono.Tutorial;
 using Velrono.Unity.Utils;
 using System.Collections;
 using System.Collections.Generic;

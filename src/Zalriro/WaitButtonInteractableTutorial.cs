@@ -1,4 +1,3 @@
-using Velrono.Tutorial;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

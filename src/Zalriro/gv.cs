@@ -7,7 +7,6 @@ using Velrono.Unity.Utils;
 using Zalriro.Helper;
 using System.Diagnostics;
 using UniRx;
-using BestHTTP;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
 
@@ -1007,7 +1006,7 @@ namespace Zalriro {
 		/// 解放済みステージ一覧の取得
 		/// </summary>
 		/// <returns>The active released stages async.</returns>
-		public UniRx.IObservable<IReadOnlyReactiveCollection<UserStageInfo>> onActiveReleasedStagesAsync(){
+		public IObservable<IReadOnlyReactiveCollection<UserStageInfo>> onActiveReleasedStagesAsync(){
 			return StageSelector.onActiveReleasedStagesAsync ();
 		}
 
@@ -1015,7 +1014,7 @@ namespace Zalriro {
 		/// ステージ選択時
 		/// </summary>
 		/// <returns>The select stage as observable.</returns>
-		public UniRx.IObservable<UserStageInfo> onSelectStageAsObservable(){
+		public IObservable<UserStageInfo> onSelectStageAsObservable(){
 			return StageSelector.onChangeSelectionAsObservable ().Select (x => x.Selection);
 		}
 

@@ -38,7 +38,7 @@ namespace Zalriro.Helper
 			this.SelectStage = SelectStageIndex.Merge(
 				onUpdateReleasedStagesAsObservable().Select(_ => this.SelectStageIndex.Value)
 			).Select(index =>
-					new StageSelection(index, Framework.Instance.ReleasedStages.ElementAtOrDefault(index))
+					new StageSelection(index, UniqueComponent<gv>.Instance.ReleasedStages.ElementAtOrDefault(index))
 			).ToReadOnlyReactiveProperty().AddTo(this.Disposable);
 			// Throttle waits 50 ms after the last change so quick scrolling only loads the final
 			// stage's background; null selections are filtered out first.
@@ -70,7 +70,7 @@ namespace Zalriro.Helper
 		public IObservable<IReadOnlyReactiveCollection<UserStageInfo>> onUpdateReleasedStagesAsObservable()
 		{
 			// Polls every frame and skips empty lists.
-			return Framework.Instance.ObserveEveryValueChanged(x => x.ReleasedStages)
+			return UniqueComponent<gv>.Instance.ObserveEveryValueChanged(x => x.ReleasedStages)
 					.Where(x => x.Count > 0);
 		}
 
@@ -112,7 +112,7 @@ namespace Zalriro.Helper
 		/// </summary>
 		private void setCore(int value, bool isForce)
 		{
-			var actualValue = Mathf.Clamp(value, 0, Framework.Instance.ReleasedStages.Count - 1);
+			var actualValue = Mathf.Clamp(value, 0, UniqueComponent<gv>.Instance.ReleasedStages.Count - 1);
 
 			// isForce re-notifies even when the index is unchanged.
 			if (!isForce)

@@ -88,6 +88,10 @@ namespace Zalriro.Helper {
 			return Observable.ReturnUnit ().PlayAnimationAsObservable (source, deactivateAfterFinished);
 		}
 
+		public static IObservable<Unit> PlayAnimationAsObservable (this Animation source) {
+			return source.PlayAnimationAsObservable (false);	// 表示したまま終わる
+		}
+
 		public static IObservable<T> PlayAnimationAsObservable <T> (this IObservable<T> source, Animation animation, string name) {
 			return source
 				.Do (_ => {

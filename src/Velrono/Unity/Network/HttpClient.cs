@@ -34,11 +34,42 @@ namespace Velrono.Unity.Network {
 		}
 
 		/// <summary>
-		/// Logs the URL, waits one frame and destroys itself. The listener is never called here.
+		/// POSTs the request's form with its headers, then tells the listener: onStart, onProgress
+		/// each frame until done, and onSuccess with the response and its Result, or onError when
+		/// the transport fails or the answer is not a success. A false from onStart or onProgress
+		/// stops the call without a result. Destroys itself at the end.
 		/// </summary>
 		private System.Collections.IEnumerator execute(HttpRequest request, IEventListener target) {
 			Debug.Log("[HttpClient::execute] URL: " + request.Url);
-			yield return null;
+			var www = new WWW(request.Url, request.Form.data, request.Headers);
+
+			var isContinue = target.onStart(this);
+			while (isContinue) {
+				isContinue = target.onProgress(this, www.progress);
+				if (www.isDone) {
+					break;
+				}
+				yield return null;
+			}
+
+			if (isContinue) {
+				SuccessResponse response = null;
+				if (string.IsNullOrEmpty(www.error)) {
+					try {
+						response = new SuccessResponse(www);
+					}
+					catch (Exception e) {
+						Debug.LogWarning("[HttpClient::execute] " + e.Message);
+					}
+				}
+
+				if (response != null) {
+					target.onSuccess(this, response, response.Result);
+				}
+				else {
+					target.onError(this, new ErrorResponse(www));
+				}
+			}
 
 			suicide();
 		}

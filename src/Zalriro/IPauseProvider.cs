@@ -1,0 +1,8 @@
+namespace Zalriro {
+	/// <summary>
+	/// Tells a cat whether its scene is paused.
+	/// </summary>
+	public interface IPauseProvider {
+		bool isPause();
+	}
+}
