@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Input, KeyCode and GUI (Unity engine, not available here).
-// The player feeds them: Input.Press(key) for the next frame, Input.mousePosition, GUI.Pressed for a GUI button's label.
+// The player feeds them: Input.Press(key) for the next frame, Input.mousePosition, GUI.Pressed for a GUI button's label;
+// GUI.Drawn holds the labels of the GUI buttons drawn since the player last cleared it.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -25,8 +26,10 @@ namespace UnityEngine {
 
 	public static class GUI {
 		public static string Pressed;
+		public static readonly HashSet<string> Drawn = new HashSet<string>();
 
 		public static bool Button(Rect position, string text) {
+			Drawn.Add(text);
 			if (Pressed == null || Pressed != text) return false;
 			Pressed = null;
 			return true;

@@ -2,7 +2,7 @@
 // JSON, fills serialized fields and clones objects for Instantiate.
 // Prefab JSON: {"Components": ["Full.TypeName", ...], "Active": true,
 // "Fields": {"field" or "TypeName.field": value}, "Children": {"name": <prefab JSON>, ...}}.
-// A value for a GameObject/Component field is a child path in this prefab, else a resource path.
+// A value for a GameObject/Component field is a child path in this prefab ("." the object itself), else a resource path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,7 +136,7 @@ namespace UnityEngine {
 			}
 			if (typeof(Object).IsAssignableFrom(type) && node is JsonValue) {
 				string path = node.ToString();
-				Transform found = context?.Find(path);
+				Transform found = path == "." ? context : context?.Find(path);
 				if (found != null) return type == typeof(GameObject) ? found.gameObject : typeof(Component).IsAssignableFrom(type) ? found.GetComponent(type) : null;
 				return Load(path, type);
 			}

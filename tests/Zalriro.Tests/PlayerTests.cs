@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using UniRx;
+using UniRx.Triggers;
+using UnityEngine;
+using Velrono.Unity.Utils;
+using Xunit;
+using Zalriro.Player;
+
+namespace Zalriro.Tests {
+	// The jobs of the start, through the player's scene table and commands.
+	public class PlayerTests {
+		public PlayerTests() {
+			Debug.isDebugBuild = false;
+			Application.systemLanguage = SystemLanguage.English;
+			SystemInfo.deviceUniqueIdentifier = "player-test";
+			Boot();
+		}
+
+		static void Boot() {
+			Engine.Reset();
+			Scenes.Boot();
+		}
+
+		// Runs the commands; returns what they print, screens and console lines.
+		static string Play(params string[] commands) {
+			var console = new StringWriter();
+			TextWriter old = Console.Out;
+			Console.SetOut(console);
+			try {
+				foreach (string command in commands) console.WriteLine(Program.Do(command));
+			} finally {
+				Console.SetOut(old);
+			}
+			Assert.Empty(Engine.Errors);
+			return console.ToString();
+		}
+
+		// From the title to the policy agreement of a new player, or to the main menu of a named one.
+		static string ToPrologueAndOn() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "screen", "tap NextButton", "wait 1", "screen"); }
+
+		[Fact]
+		public void BootLoadsTitleOrCautionThenTitle() {
+			Assert.Contains("scene Title", Play("wait 1", "screen"));
+			Application.systemLanguage = SystemLanguage.Japanese;
+			Boot();
+			Assert.Contains("scene Caution\nbutton CautionButton", Play("wait 1", "screen"));
+			Assert.Contains("scene Title", Play("tap CautionButton", "wait 1", "screen"));
+		}
+
+		[Fact]
+		public void DebugMenuClearsPlayerPrefsAndStarts() {
+			Debug.isDebugBuild = true;
+			PlayerPrefs.SetInt("kept", 1);
+			Assert.Contains("gui PlayerPrefsクリア\ngui 起動", Play("wait 1", "screen"));
+			Play("tap PlayerPrefsクリア");
+			Assert.False(PlayerPrefs.HasKey("kept"));
+			Assert.Contains("scene Caution", Play("tap 起動", "wait 1", "screen"));
+		}
+
+		[Fact]
+		public void TitleChecksTheVersionUnderTheLoadingOverlay() {
+			using (new Server()) {
+				Play("");
+				int shown = 0;
+				UniqueComponent<NowLoading>.Instance.OnEnableAsObservable().Subscribe(_ => shown++);
+				string screen = Play("screen");
+				Assert.Contains("text VersionText: ver.1.0.7.91", screen);
+				Assert.DoesNotContain("loading", screen);
+				Assert.Equal(1, shown);
+			}
+			using (new Server("--supported", "9.9")) {
+				Boot();
+				Assert.Contains("dialog エラー: アプリのアップデートが必要です [OK]", Play("wait 1", "screen"));
+				Assert.Contains("OpenURL: " + GameConfig.Store_Url, Play("tap OK", "wait 1"));
+			}
+		}
+
+		[Fact]
+		public void TitleTapLogsInAsGuestThenPrologue() {
+			using (new Server()) {
+				Assert.Contains("scene Prologue", Play("wait 1", "tap TouchScreenButton", "wait 1", "screen"));
+				Assert.False(string.IsNullOrEmpty(UniqueComponent<gv>.Instance.SessionId));
+			}
+		}
+
+		[Fact]
+		public void PrologueLeadsANewPlayerToThePolicyAndANamedOneToTheMenu() {
+			using (new Server()) {
+				Assert.Contains("scene PolicyAgreement", ToPrologueAndOn());
+				Play("tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 1");
+				Boot();
+				Assert.Contains("scene MainMenu", ToPrologueAndOn());
+			}
+		}
+
+		[Fact]
+		public void PolicyAgreementOpensTheUrlsDeclinesAndAgrees() {
+			using (new Server()) {
+				Assert.Contains("button OpenButton\nbutton PrivacyPolicyButton\n", ToPrologueAndOn());
+				string opened = Play("tap OpenButton", "tap PrivacyPolicyButton", "tap NoButton", "screen");
+				Assert.Contains("OpenURL: " + GameConfig.Policy_Agreement_Url, opened);
+				Assert.Contains("OpenURL: " + GameConfig.Privacy_Policy_Url, opened);
+				Assert.Contains("dialog 利用規約: 「ねこび〜と」を / ご利用頂くには、", opened);
+				Assert.Contains("scene NameEntry", Play("tap OK", "wait 1", "tap OkButton", "wait 1", "screen"));
+			}
+		}
+
+		[Fact]
+		public void NameEntryRefusesAnEmptyNameAndSendsOne() {
+			using (new Server()) {
+				ToPrologueAndOn();
+				Play("tap OpenButton", "tap OkButton", "wait 1");
+				Assert.Contains("dialog エラー: 使用できない名前です [OK]", Play("tap NameInputOk", "screen"));
+				string menu = Play("tap OK", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 1", "screen");
+				Assert.Contains("scene MainMenu", menu);
+				Assert.Contains("text UserName: Mio", menu);
+				Assert.Equal("Mio", UniqueComponent<gv>.Instance.My.Name);
+			}
+		}
+
+		[Fact]
+		public void Nex8EndsAndStartsItsSessionWithTheApp() {
+			Assert.Equal("\nNex8: session end\n\nNex8: session start\n\n", Play("wait 1", "pause", "resume"));
+		}
+	}
+}
