@@ -26,8 +26,8 @@ namespace Zalriro.Player {
 			["PolicyAgreement"] = () => { Loader(); Add<PolicyAgreement>("PolicyAgreement"); },
 			["NameEntry"] = () => { Loader(); Add<NameEntry>("NameEntry"); },
 			["MainMenu"] = MainMenu,
-			["GameMain"] = () => {},
-			["GameResult"] = () => {},
+			["GameMain"] = GameScenes.GameMain,
+			["GameResult"] = GameScenes.GameResult,
 		};
 
 		// The boot scene: the first scene of the build, before any scene is loaded by name.
@@ -54,7 +54,7 @@ namespace Zalriro.Player {
 			Engine.Set(menu, "MenuCatControllerScript", cats);
 			Add<Status>("Status");
 			var controller = Add<MenuController>("MenuController");
-			Engine.Set(controller, "Menus", new[] { menu.gameObject });
+			Engine.Set(controller, "Menus", new[] { menu.gameObject, GameScenes.MusicSelect(controller.transform) });
 			Engine.Set(controller, "Popups", new GameObject[0]);
 		}
 

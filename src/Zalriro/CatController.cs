@@ -297,8 +297,9 @@ namespace Zalriro
         {
             Leaving = true;
             TargetPoint = leavePoint;
+            IsMoveCompleted = false;
             // Run gives a zero wait, so no timer is started, and timers already running are
-            // ignored while Leaving is true.
+            // ignored while Leaving is true and after the cat has gone.
             changeState(State.Run);
         }
 
@@ -375,7 +376,7 @@ namespace Zalriro
             CurrentState.Where(x => WaitTime > 0 && SSRoot != null).Subscribe(a =>
             {
                 Alarm.timer(WaitTime)
-                    .Where(x => !Leaving)
+                    .Where(x => !Leaving && gameObject.activeInHierarchy)
                     .Subscribe(x =>
                     {
                         changeNextState();

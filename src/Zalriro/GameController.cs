@@ -515,6 +515,8 @@ namespace Zalriro
 					effect.Parent = cat.gameObject;
 					
 					effect.play();
+					// Handed back when its cat leaves.
+					cat.gameObject.OnDisableAsObservable().First().Subscribe(_ => { effect.stop(); effect.IsUsing = false; effect.gameObject.SetActive(false); }).AddTo(this);
 				}
 
 				changeCatCount(cat.TypeId, 1);
@@ -634,11 +636,11 @@ namespace Zalriro
 			// Goes to the result screen once, after all notes have spawned, the barrage note is
 			// back in the pool and every appeared cat has been removed again. First() makes sure
 			// this runs only once.
-			Observable.EveryUpdate().Where(_ => KeyNodePool.find( x => x.NoteType == MusicNote.NoteType.Barrage ) == null).Where(_ => MusicCompleted).Where(_ => CatCount.Value <= 0).First().Subscribe( _ =>
+			Observable.EveryUpdate().Where(_ => KeyNodePool.find( x => x.NoteType == MusicNote.NoteType.Barrage && x.gameObject.activeSelf ) == null).Where(_ => MusicCompleted).Where(_ => CatCount.Value <= 0).First().Subscribe( _ =>
 			{
 				Alarm.timer(2f).Subscribe( x =>
 				{
-					var cats = CatParent.GetComponentsInChildren<CatController>();
+					var cats = CatParent.GetComponentsInChildren<CatController>(true);
 
 					var discharge = cats.GroupBy( cat => cat.TypeId );
 
@@ -840,8 +842,8 @@ namespace Zalriro
 			// with the search.
 			float musicTime = (float)MusicTime;
 
-			// Picks the first pooled note with this id.
-			KeyNode node = KeyNodePool.findAll(x => x.Id == id).OrderBy(x => x.Id).FirstOrDefault();
+			// Picks the earliest live note on this lane that is near enough to judge.
+			KeyNode node = KeyNodePool.findAll(x => x.TargetId == id && !x.Stopped && x.canJudge(musicTime)).OrderBy(x => x.Id).FirstOrDefault();
 
 			if(node != null)
 			{
@@ -861,7 +863,7 @@ namespace Zalriro
 		{
 			float musicTime = (float)MusicTime;
 			
-			var node = KeyNodePool.findAll(x => x.Id == id).OrderBy(x => x.Id).FirstOrDefault();
+			var node = KeyNodePool.findAll(x => x.TargetId == id && !x.Stopped).OrderBy(x => x.Id).FirstOrDefault();
 
 			if(node != null)
 			{
@@ -896,6 +898,7 @@ namespace Zalriro
 		private void retry(Unit u)
 		{
 			UniqueComponent<GameModel>.Instance.NextMode = GameModel.TransitionMode.Retry;
+			Time.timeScale = 1;
 
 			SceneCoordinator.Instance.toResult("Transitions/SMFadeTransition");
 		}
@@ -906,6 +909,7 @@ namespace Zalriro
 		private void mainMenu(Unit u)
 		{
 			UniqueComponent<GameModel>.Instance.NextMode = GameModel.TransitionMode.Main_Menu;
+			Time.timeScale = 1;
 
 			SceneCoordinator.Instance.toResult("Transitions/SMFadeTransition");
 		}

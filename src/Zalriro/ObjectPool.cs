@@ -45,7 +45,7 @@ namespace Zalriro
             {
                 // The clone is named after the last path segment. With a '/' separator,
                 // "Notes/Tap" gives "Tap".
-                var obj = PrefabFactory.clone(path, path.Split(Path.DirectorySeparatorChar).Last(), parent);
+                var obj = PrefabFactory.clone(path, path.Split(Path.DirectorySeparatorChar).Last(), parent, false);
                 var component = obj.GetComponent<T>();
 				obj.transform.localScale = new Vector3(1, 1, 1);
 				add(component);
@@ -58,7 +58,7 @@ namespace Zalriro
 
             for (int i = 0; i < count; ++i)
             {
-                var obj = PrefabFactory.clone(prefab, prefab.name, parent);
+                var obj = PrefabFactory.clone(prefab, prefab.name, parent, false);
                 var component = obj.GetComponent<T>();
 				obj.transform.localScale = new Vector3(1, 1, 1);
 				add(component);

@@ -1,0 +1,198 @@
+// The scene table's GameMain and GameResult: the objects, arrays, values and inspector events that
+// GameController, TapPoint and GameResult look up. Each method builds its scene inside the caller's
+// Engine.Build; serialized GameObject/Component fields left null are made by the engine as children.
+using System.Collections.Generic;
+using System.Linq;
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Velrono.Unity.Utils;
+
+using Object = UnityEngine.Object;
+
+namespace Zalriro.Player {
+	public static class GameScenes {
+		public const int Lanes = 3;
+		static readonly string[] Singletons = { "Prefabs/gv", "Prefabs/CommonUI", "Prefabs/NowLoading", "Prefabs/MessageBox", "Prefabs/MusicPlayer" };
+		static readonly string[] Ranks = { "D", "D+", "C", "C+", "B", "B+", "A", "A+", "S-", "S", "S+", "SS" };
+		const int Rarities = 13;
+
+		public static void GameMain() {
+			Loader("Prefabs/GameModel");
+			GameController game = null;
+			Engine.Build(() => {
+				game = Add<GameController>("GameController");
+				game.gameObject.AddComponent<AudioSource>();
+				var taps = new GameObject[Lanes];
+				var spawns = new GameObject[Lanes];
+				for (int i = 0; i < Lanes; i++) {
+					var tap = Add<TapPoint>("TapPoint" + i, game.transform, new Vector3(2f * i - 2f, -3f));
+					Engine.Set(tap, "Id", i);
+					Engine.Set(tap, "Decisions", new[] { "Miss", "Good", "Great", "Perfect" }.Select(x => Label(x, tap.transform, false)).ToArray());
+					Pointer(tap.gameObject, tap);
+					taps[i] = tap.gameObject;
+					spawns[i] = Child("Spawn" + i, game.transform, new Vector3(2f * i - 2f, 4f));
+				}
+				Engine.Set(game, "TapPoints", taps);
+				Engine.Set(game, "Spawns", spawns);
+				// Shown while the barrage note waits; a tap anywhere on it taps the middle lane, where the charts put their barrage.
+				var pad = Child("BarragePad", game.transform, Vector3.zero, false);
+				Pointer(pad, taps[1].GetComponent<TapPoint>());
+				Engine.Set(game, "BarragePad", pad);
+
+				// Cats come in at a spawn point and walk between the wait points.
+				var waits = Child("CatWaitPointParent", game.transform, Vector3.zero);
+				var points = new[] { new Vector3(-3f, -1f), new Vector3(0f, -2f), new Vector3(3f, -1f), new Vector3(-1.5f, 0f), new Vector3(1.5f, 0f) }
+					.Select((p, i) => Add<CatWaitPosition>("CatWaitPoint" + i, waits.transform, p)).ToArray();
+				foreach (var point in points) Engine.Set(point, "NextPositions", points.Where(x => x != point).Select(x => x.gameObject).ToArray());
+				var entries = Child("CatSpawnParent", game.transform, Vector3.zero);
+				foreach (var x in new[] { -6f, 6f }) Engine.Set(Add<CatWaitPosition>("CatSpawnPoint" + (x < 0 ? 0 : 1), entries.transform, new Vector3(x, -1f)), "NextPositions", points.Select(p => p.gameObject).ToArray());
+				Engine.Set(game, "CatWaitPointParent", waits);
+				Engine.Set(game, "CatSpawnParent", entries);
+
+				var pause = Child("PauseMenuParent", game.transform, Vector3.zero);
+				foreach (var name in new[] { "ResumeButton", "RetryButton", "MainMenuButton" }) Engine.Set(game, name, Add<Button>(name, pause.transform));
+				Engine.Set(game, "PauseMenuParent", pause);
+				Engine.Set(game, "PauseButton", Add<Button>("PauseButton", game.transform));
+
+				var cutIn = Add<NewCatCutInController>("NewCatCutIn", game.transform);
+				cutIn.gameObject.SetActive(false);
+				Engine.Set(game, "NewCatCutIn", cutIn.gameObject);
+				foreach (var name in new[] { "Excellent", "FullCombo", "ComboCountAnim" }) Engine.Set(game, name, Animated(name, game.transform, 1.5f).gameObject);
+				var combo = Add<SpriteNumber>("ComboCount", game.transform);
+				Engine.Set(combo, "digit", Enumerable.Range(0, 3).Select(i => Add<Image>("Digit" + i, combo.transform)).ToArray());
+				Engine.Set(game, "ComboCount", combo);
+				// The tutorial's steps: the first play (Main_1), then the result's two phases (Main_2, Main_3).
+				Engine.Set(game, "Tutorial", Tutorial("Tutorial", game.transform, TutorialExecuter.Type.Main_1));
+			});
+			// The song's AudioSource is set by playMusic; until then there is none.
+			Object.Destroy(game.transform.Find("Bgm").gameObject);
+			Engine.Set(game, "Bgm", null);
+		}
+
+		public static void GameResult() {
+			Loader();
+			var result = Add<GameResult>("GameResult");
+			var t = result.transform;
+			Engine.Set(result, "RankObjs", Ranks.Select(x => Label("Rank" + x, t, false, x)).ToArray());
+			Engine.Set(result, "RarityFrames", Ranks.Select(x => Sprite("RarityFrame/" + x)).ToArray());
+			Engine.Set(result, "RaritySymbols", Ranks.Select((x, i) => i < 8 ? null : Sprite("RaritySymbol/" + x)).ToArray());
+			Engine.Set(result, "Back", Add<Button>("Back", t));
+			Engine.Set(result, "Retry", Add<Button>("Retry", t));
+
+			var cats = Window(result, "GetCatsWindow");
+			Engine.Set(result, "Nodes", Enumerable.Range(0, 6).Select(i => CatNode("ResultCatNode" + i, cats.transform)).ToList());
+			foreach (var name in new[] { "BackButtonToGetCats", "LeftButton", "RightButton" }) Engine.Set(result, name, Add<Button>(name, cats.transform));
+			Engine.Set(result, "Pagination", Add<Text>("Pagination", cats.transform));
+			Engine.Set(result, "GetNewCatEffect", Child("GetNewCatEffect", cats.transform, Vector3.zero, false));
+
+			var newCat = Window(result, "NewCatWindow");
+			Engine.Set(result, "NewCatAnimation", Animated("NewCatAnimation", newCat.transform, 1f));
+			Engine.Set(result, "NewCat", Add<Image>("NewCat", newCat.transform));
+			Label("NewCatText", newCat.transform, true, "NEW");
+			Engine.Set(result, "GetBaitsCount", Add<Text>("GetBaitsCount", Window(result, "GetBaitWindow").transform));
+			Label("HiscoreText", Window(result, "HiscoreWindow").transform, true, "ハイスコア");
+
+			var lucky = Window(result, "LuckyChanceWindow");
+			foreach (var name in new[] { "PlayLuckyChance", "BackButtonLuckyChance" }) Engine.Set(result, name, Add<Button>(name, lucky.transform));
+			Engine.Set(result, "LuckyChanceCats", Enumerable.Range(0, 3).Select(i => CatNode("LuckyChanceCat" + i, lucky.transform)).ToArray());
+
+			var gauge = Window(result, "BeatGaugeUpPopUp");
+			Engine.Set(result, "BeatGauge", Add<Slider>("BeatGauge", gauge.transform));
+			Engine.Set(result, "BeatGaugeText", Add<Text>("BeatGaugeText", gauge.transform));
+			var levelUp = Add<Animator>("LevelUp", gauge.transform);
+			levelUp.gameObject.SetActive(false);
+			Engine.Set(result, "LevelUp", levelUp);
+			Engine.Set(result, "ForceTutorialPhase1", Tutorial("ForceTutorialPhase1", t, TutorialExecuter.Type.Main_2));
+			Engine.Set(result, "ForceTutorialPhase2", Tutorial("ForceTutorialPhase2", t, TutorialExecuter.Type.Main_3));
+		}
+
+		// The main menu's "MusicSelect" menu (inactive until MenuController pushes it): the song, its
+		// difficulty buttons with their level gauges and stamina, and the chosen baits' icons.
+		public static GameObject MusicSelect(Transform parent) {
+			var select = Add<MusicSelect>("MusicSelect", parent);
+			var t = select.transform;
+			foreach (var name in new[] { "EasyLevelGauge", "NormalLevelGauge", "HardLevelGauge" }) {
+				var gauge = Child(name, t, Vector3.zero);
+				for (int i = 0; i < 10; i++) Add<Image>(name + i, gauge.transform);
+				Engine.Set(select, name, gauge);
+			}
+			Engine.Set(select, "LevelOn", Sprite("MusicSelect/LevelOn"));
+			Engine.Set(select, "LevelOff", Sprite("MusicSelect/LevelOff"));
+			Engine.Set(select, "Baits", new[] { "None", "Free", "Event", "Purchase" }.Select(x => Child(x, t, Vector3.zero)).ToArray());
+			Engine.Set(select, "FeatherToys", new[] { "None", "Normal_Feather_Toy", "Great_Feather_Toy", "Premium_Feather_Toy" }.Select(x => Child(x, t, Vector3.zero)).ToArray());
+			select.gameObject.SetActive(false);
+			return select.gameObject;
+		}
+
+		// A window of the result: inactive until its step of the result shows it.
+		static GameObject Window(GameResult result, string name) {
+			var window = Child(name, result.transform, Vector3.zero, false);
+			Engine.Set(result, name, window);
+			return window;
+		}
+
+		static ResultCatNode CatNode(string name, Transform parent) {
+			var node = Add<ResultCatNode>(name, parent);
+			foreach (var field in new[] { "RarityObjs", "RarityDecorations", "RaritySymbols", "RarityFrames" })
+				Engine.Set(node, field, Enumerable.Range(1, Rarities).Select(i => Sprite(field + "/" + i)).ToArray());
+			Engine.Set(node, "DefaultFrame", Sprite("RarityFrames/Default"));
+			return node;
+		}
+
+		static TutorialExecuter Tutorial(string name, Transform parent, TutorialExecuter.Type type) {
+			var tutorial = Add<TutorialExecuter>(name, parent);
+			Engine.Set(tutorial, "TutorialType", type);
+			Engine.Set(tutorial, "Sequence", new List<TutorialBehaviour>());
+			Engine.Set(tutorial, "IsStartCheckTutorial", new BoolReactiveProperty());
+			return tutorial;
+		}
+
+		// An animation of the given length, hidden until it is played.
+		static Animation Animated(string name, Transform parent, float seconds) {
+			var clip = new AnimationClip();
+			Engine.Set(clip, "length", seconds);
+			var animation = Add<Animation>(name, parent);
+			animation.clip = clip;
+			animation.gameObject.SetActive(false);
+			return animation;
+		}
+
+		// The inspector's EventTrigger on a tap point: pointer down and up call onPress and onRelease.
+		static void Pointer(GameObject target, TapPoint tap) {
+			var trigger = target.AddComponent<EventTrigger>();
+			foreach (var (id, call) in new[] { (EventTriggerType.PointerDown, (System.Action)tap.onPress), (EventTriggerType.PointerUp, tap.onRelease) }) {
+				var entry = new EventTrigger.Entry { eventID = id };
+				entry.callback.AddListener(_ => call());
+				trigger.triggers.Add(entry);
+			}
+		}
+
+		static GameObject Label(string name, Transform parent, bool active, string text = null) {
+			var label = Add<Text>(name, parent);
+			label.text = text ?? name;
+			label.gameObject.SetActive(active);
+			return label.gameObject;
+		}
+
+		static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
+
+		static void Loader(params string[] more) {
+			Add<UniqueObjectLoader>("UniqueObjectLoader").Objects = Singletons.Concat(more).Select(path => Resources.Load(path)).ToList();
+		}
+
+		static GameObject Child(string name, Transform parent, Vector3 position, bool active = true) {
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			go.transform.localPosition = position;
+			go.SetActive(active);
+			return go;
+		}
+
+		static T Add<T>(string name, Transform parent = null, Vector3 position = default) where T : Component {
+			var go = parent == null ? new GameObject(name) : Child(name, parent, position);
+			return go.AddComponent<T>();
+		}
+	}
+}
