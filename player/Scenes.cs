@@ -13,7 +13,7 @@ using Velrono.Unity.Utils;
 using Object = UnityEngine.Object;
 
 namespace Zalriro.Player {
-	public static class Scenes {
+	public static partial class Scenes {
 		public static readonly List<string> Order = new List<string> { "Caution", "Title", "Prologue", "PolicyAgreement", "NameEntry", "MainMenu", "GameMain", "GameResult" };
 		// The full-screen button that takes a click anywhere on the screen (`click X Y`).
 		public const string ScreenButton = "CatTapTrigger";
@@ -41,28 +41,6 @@ namespace Zalriro.Player {
 				Loader();
 				Add<Nex8>("Nex8").gameObject.AddComponent<DontDestroyOnLoad>();
 			});
-		}
-
-		static void MainMenu() {
-			Loader();
-			var menu = Add<MainMenu>("MainMenu");
-			Engine.Set(menu, "EncounterableCats", new DictionaryCatNode[0]);
-			Engine.Set(menu, "EventBannerList", new[] { Resources.Load<Sprite>("EventBanner/Start"), Resources.Load<Sprite>("EventBanner/End") });
-			var cats = Add<MenuCatController>("MenuCatControllerScript", menu.transform);
-			Engine.Set(cats, "CatSpawnParent", Points("CatSpawnParent", 2, cats.transform));
-			Engine.Set(cats, "CatWaitPointParent", Points("CatWaitPointParent", 3, cats.transform));
-			Engine.Set(menu, "MenuCatControllerScript", cats);
-			Add<Status>("Status");
-			var controller = Add<MenuController>("MenuController");
-			Engine.Set(controller, "Menus", new[] { menu.gameObject, GameScenes.MusicSelect(controller.transform) });
-			Engine.Set(controller, "Popups", new GameObject[0]);
-		}
-
-		static GameObject Points(string name, int count, Transform parent) {
-			var go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			for (int i = 0; i < count; i++) new GameObject(name + i).transform.SetParent(go.transform, false);
-			return go;
 		}
 
 		static void Loader() {

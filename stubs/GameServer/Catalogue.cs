@@ -36,9 +36,13 @@ namespace GameServer {
 		};
 
 		// The one ranking event: every score uploaded while it runs adds to the player's total.
-		// Its song is listed by the event screens only; it must not be one of the stages' songs.
+		// Its song is its own stage's only; it must not be one of the normal stages' songs.
 		public const string EventId = "EV0010001";
 		public static readonly string[] EventSongs = { "MC0010002" };
+
+		// The event's stage: released to each new player while the event runs, listed after the
+		// normal stages, limited to the event's end.
+		public static readonly StageData EventStage = new StageData { Id = "ST0010002", Cats = new[] { "CT0010001", "CT0010002" }, RareCat = "CT0010003", Songs = EventSongs };
 
 		// Ranking rewards: zero-based rank bands.
 		public static readonly (int From, int To, RewardData Reward)[] EventRewards = {
@@ -49,6 +53,7 @@ namespace GameServer {
 		public static readonly RewardData[] RewardCodes = {
 			new RewardData { Code = "NEKOBEAT", ItemId = "", Name = "きゃっとふ〜ど", Type = 0, Count = 5 },
 			new RewardData { Code = "NEWCAT", ItemId = "CT0010001", Name = "ねこ", Type = 4, Count = 1 },
+			new RewardData { Code = "EVENTFOOD", ItemId = "", Name = "限定きゃっとふ〜ど", Type = 5, Count = 3 },
 		};
 
 		// Cat food for each store product of UnityIAP.Product_Id_List.

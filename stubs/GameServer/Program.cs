@@ -56,7 +56,7 @@ namespace GameServer {
 		static readonly Random random = new Random(1);
 		static readonly DateTime started = DateTime.Now;
 		static Version supported = GameConfig.Version;
-		static int tutorialStep = 1;
+		static int tutorialStep = 1, beatLevel = 1;
 		static long lastGiftId;
 
 		static DateTime Now => DateTime.Now;
@@ -68,6 +68,7 @@ namespace GameServer {
 			for (var i = 0; i < args.Length; i++) {
 				if (args[i] == "--tutorial-step") tutorialStep = int.Parse(args[++i]);
 				else if (args[i] == "--supported") supported = new Version(args[++i]);
+				else if (args[i] == "--beat-level") beatLevel = int.Parse(args[++i]);
 				else port = int.Parse(args[i]);
 			}
 			var listener = new HttpListener();
@@ -167,6 +168,7 @@ namespace GameServer {
 			};
 			player.InviteCode = "INV" + player.Id.ToString("D6");
 			release(player, Stages[0]);
+			if (Now < EventEnd) release(player, EventStage);
 			byDevice[key] = player;
 			return player;
 		}
@@ -182,7 +184,7 @@ namespace GameServer {
 				["UserBaites"] = userBaits(p), ["PlayableMission"] = missions(p), ["Gift"] = gifts(p), ["StageInfo"] = stages(p),
 				["BaitShopItems"] = array(Rates.Select(x => new JsonObject { ["Id"] = x.Id, ["CatFood"] = x.CatFood, ["Type"] = x.Type, ["Bait"] = x.Bait })),
 				["EventInfo"] = array(new[] { new JsonObject {
-					["EventId"] = EventId, ["EventMissionIds"] = string.Join(",", EventSongs), ["Type"] = 0, ["StageId"] = Stages[0].Id,
+					["EventId"] = EventId, ["EventMissionIds"] = string.Join(",", EventSongs), ["Type"] = 0, ["StageId"] = EventStage.Id,
 					["StartDate"] = date(EventStart), ["EndDate"] = date(EventEnd), ["ViewStartDate"] = date(EventStart), ["ViewEndDate"] = date(EventEnd.AddDays(2)),
 				} }),
 				["UserEventInfo"] = array(new[] { userEvent(p) }),
@@ -306,7 +308,7 @@ namespace GameServer {
 
 		// One draw in three wins three of the stage's cats, given with the next upload that asks for them.
 		static JsonObject lotteryLuckyChance(Player p, JsonObject data) {
-			var stage = Stages.FirstOrDefault(x => x.Id == text(data, "StageId") && p.Stages.ContainsKey(x.Id)) ?? throw new Refused(ErrorCode.Invalid_Argument);
+			var stage = Stages.Append(EventStage).FirstOrDefault(x => x.Id == text(data, "StageId") && p.Stages.ContainsKey(x.Id)) ?? throw new Refused(ErrorCode.Invalid_Argument);
 			var pool = stage.Cats.Append(stage.RareCat).ToArray();
 			var won = random.Next(3) == 0;
 			p.LuckyCats = won ? Enumerable.Range(0, 3).Select(_ => pool[random.Next(pool.Length)]).ToList() : new List<string>();
@@ -407,12 +409,12 @@ namespace GameServer {
 		// ---- rules shared by the endpoints ----
 
 		static void release(Player p, StageData stage) {
-			p.Stages[stage.Id] = new StageState();
+			p.Stages[stage.Id] = new StageState { Level = beatLevel };
 			foreach (var song in stage.Songs) p.MaxDifficulty.TryAdd(song, 0);
 		}
 
 		static StageData playable(Player p, string stageId, string mission, int difficulty) {
-			var stage = Stages.FirstOrDefault(x => x.Id == stageId && p.Stages.ContainsKey(x.Id));
+			var stage = Stages.Append(EventStage).FirstOrDefault(x => x.Id == stageId && p.Stages.ContainsKey(x.Id));
 			if (stage == null || !stage.Songs.Contains(mission) || difficulty < 0 || difficulty > p.MaxDifficulty[mission]) throw new Refused(ErrorCode.Invalid_Argument);
 			return stage;
 		}
@@ -465,11 +467,11 @@ namespace GameServer {
 		}
 
 		static JsonArray stages(Player p) {
-			return array(p.Stages.Select(x => {
-				var stage = Stages.First(s => s.Id == x.Key);
+			return array(p.Stages.OrderBy(x => x.Key == EventStage.Id).Select(x => {
+				var stage = Stages.Append(EventStage).First(s => s.Id == x.Key);
 				return new JsonObject {
-					["Id"] = x.Key, ["Category"] = 0, ["CurrentBeatGauge"] = x.Value.Gauge, ["MaxBeatGauge"] = GaugePerLevel * (long)x.Value.Level,
-					["BeatLevel"] = x.Value.Level, ["EncunterableCatIds"] = string.Join(",", stage.Cats), ["RareCatId"] = stage.RareCat, ["LimitDate"] = "",
+					["Id"] = x.Key, ["Category"] = stage == EventStage ? 2 : 0, ["CurrentBeatGauge"] = x.Value.Gauge, ["MaxBeatGauge"] = GaugePerLevel * (long)x.Value.Level,
+					["BeatLevel"] = x.Value.Level, ["EncunterableCatIds"] = string.Join(",", stage.Cats), ["RareCatId"] = stage.RareCat, ["LimitDate"] = stage == EventStage ? date(EventEnd) : "",
 				};
 			}));
 		}

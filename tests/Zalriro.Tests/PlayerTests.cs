@@ -17,13 +17,13 @@ namespace Zalriro.Tests {
 			Boot();
 		}
 
-		static void Boot() {
+		internal static void Boot() {
 			Engine.Reset();
 			Scenes.Boot();
 		}
 
 		// Runs the commands; returns what they print, screens and console lines.
-		static string Play(params string[] commands) {
+		internal static string Play(params string[] commands) {
 			var console = new StringWriter();
 			TextWriter old = Console.Out;
 			Console.SetOut(console);
