@@ -1,9 +1,7 @@
 // The scene table's GameMain and GameResult: the objects, arrays, values and inspector events that
 // GameController, TapPoint and GameResult look up. Each method builds its scene inside the caller's
 // Engine.Build; serialized GameObject/Component fields left null are made by the engine as children.
-using System.Collections.Generic;
 using System.Linq;
-using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -63,8 +61,7 @@ namespace Zalriro.Player {
 				var combo = Add<SpriteNumber>("ComboCount", game.transform);
 				Engine.Set(combo, "digit", Enumerable.Range(0, 3).Select(i => Add<Image>("Digit" + i, combo.transform)).ToArray());
 				Engine.Set(game, "ComboCount", combo);
-				// The tutorial's steps: the first play (Main_1), then the result's two phases (Main_2, Main_3).
-				Engine.Set(game, "Tutorial", Tutorial("Tutorial", game.transform, TutorialExecuter.Type.Main_1));
+				Engine.Set(game, "Tutorial", TutorialScenes.GameMain(game.transform, cutIn.gameObject));
 			});
 			// The song's AudioSource is set by playMusic; until then there is none.
 			Object.Destroy(game.transform.Find("Bgm").gameObject);
@@ -78,7 +75,8 @@ namespace Zalriro.Player {
 			Engine.Set(result, "RankObjs", Ranks.Select(x => Label("Rank" + x, t, false, x)).ToArray());
 			Engine.Set(result, "RarityFrames", Ranks.Select(x => Sprite("RarityFrame/" + x)).ToArray());
 			Engine.Set(result, "RaritySymbols", Ranks.Select((x, i) => i < 8 ? null : Sprite("RaritySymbol/" + x)).ToArray());
-			Engine.Set(result, "Back", Add<Button>("Back", t));
+			var back = Add<Button>("Back", t);
+			Engine.Set(result, "Back", back);
 			Engine.Set(result, "Retry", Add<Button>("Retry", t));
 
 			var cats = Window(result, "GetCatsWindow");
@@ -104,8 +102,9 @@ namespace Zalriro.Player {
 			var levelUp = Add<Animator>("LevelUp", gauge.transform);
 			levelUp.gameObject.SetActive(false);
 			Engine.Set(result, "LevelUp", levelUp);
-			Engine.Set(result, "ForceTutorialPhase1", Tutorial("ForceTutorialPhase1", t, TutorialExecuter.Type.Main_2));
-			Engine.Set(result, "ForceTutorialPhase2", Tutorial("ForceTutorialPhase2", t, TutorialExecuter.Type.Main_3));
+			var (phase1, phase2) = TutorialScenes.GameResult(t, back);
+			Engine.Set(result, "ForceTutorialPhase1", phase1);
+			Engine.Set(result, "ForceTutorialPhase2", phase2);
 		}
 
 		// The main menu's "MusicSelect" menu (inactive until MenuController pushes it): the song, its
@@ -139,14 +138,6 @@ namespace Zalriro.Player {
 				Engine.Set(node, field, Enumerable.Range(1, Rarities).Select(i => Sprite(field + "/" + i)).ToArray());
 			Engine.Set(node, "DefaultFrame", Sprite("RarityFrames/Default"));
 			return node;
-		}
-
-		static TutorialExecuter Tutorial(string name, Transform parent, TutorialExecuter.Type type) {
-			var tutorial = Add<TutorialExecuter>(name, parent);
-			Engine.Set(tutorial, "TutorialType", type);
-			Engine.Set(tutorial, "Sequence", new List<TutorialBehaviour>());
-			Engine.Set(tutorial, "IsStartCheckTutorial", new BoolReactiveProperty());
-			return tutorial;
 		}
 
 		// An animation of the given length, hidden until it is played.

@@ -22,6 +22,7 @@ namespace Zalriro.Player {
 				Menu<PopupShopSelect>("ShopSelect"),
 			};
 			var menu = Add<MainMenu>("MainMenu");
+			Stamina(menu);
 			StageView(menu);
 			Engine.Set(menu, "EventBannerList", new[] { Sprite("EventBanner/Start"), Sprite("EventBanner/End") });
 			// MenuController.toStageSelect is left for the scene to call: a button on the main menu.
@@ -31,17 +32,18 @@ namespace Zalriro.Player {
 			Add<Button>("BackButton", dictionary.transform).onClick.AddListener(() => MenuController.Instance.popActiveMenu());
 			dictionary.SetActive(false);
 			var menus = new[] {
-				menu.gameObject, Menu<StageSelect>("StageSelect", StageSelect), Menu<MusicSelect>("MusicSelect", MusicSelect), Menu<OptionsMenu>("Options"),
-				Menu<GiftBox>("Gift"), Menu<HelpMenu>("Help"), Menu<ShopMenu>("ItemShop"), Menu<RankingMenu>("Ranking"), dictionary,
-				Menu<SettingsMenu>("Settings"), Menu<Specified_Commercial_Transaction_Menu>("Specified_Commercial_Transaction"),
-				Menu<FoodShopMenu>("FoodShop"), Menu<InputCode>("InputCode"), Menu<Tutorial>("Tutorial"), Menu<EventDetails>("Event"),
-				Menu<HowToPlay>("HowToPlay"), Menu<RewardPickup>("RewardPickup"), Menu<RewardDetails>("RewardDetails"),
+				menu.gameObject, Menu<StageSelect>("StageSelect", StageSelect), Menu<MusicSelect>("MusicSelect", MusicSelect), Menu<OptionsMenu>("Options", Options),
+				Menu<GiftBox>("Gift"), Menu<HelpMenu>("Help", Help), Menu<ShopMenu>("ItemShop"), Menu<RankingMenu>("Ranking", Ranking), dictionary,
+				Menu<SettingsMenu>("Settings", Settings), Menu<Specified_Commercial_Transaction_Menu>("Specified_Commercial_Transaction"),
+				Menu<FoodShopMenu>("FoodShop"), Menu<InputCode>("InputCode"), Menu<Tutorial>("Tutorial", PictureBook), Menu<EventDetails>("Event", EventDetails),
+				Menu<HowToPlay>("HowToPlay"), Menu<RewardPickup>("RewardPickup", RewardPickup), Menu<RewardDetails>("RewardDetails"),
 				Menu<LINEInvite>("LINEInvite"), Menu<InviteReward>("InviteReward"),
 			};
 			Add<Status>("Status");
 			var controller = Add<MenuController>("MenuController");
 			Engine.Set(controller, "Menus", menus);
 			Engine.Set(controller, "Popups", popups);
+			TicketAnimators(controller);
 		}
 
 		// A menu or popup, named as MenuController opens it, holding its component; hidden until opened.

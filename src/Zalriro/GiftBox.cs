@@ -90,6 +90,7 @@ namespace Zalriro
         {
             //現在のギフト一覧をクリアする
             GiftNodeParent.DestroyAllChilds();
+            IsAllReceive.Value = UniqueComponent<gv>.Instance.UserGiftList.Count;
             //ギフト一覧を作成する
             foreach (var gift in UniqueComponent<gv>.Instance.UserGiftList)
                 GiftNode.create(GiftNodeParent, gift, this);

@@ -417,9 +417,11 @@ namespace Zalriro
 
             // A rank of -1 means the player did not take part; ranks are zero-based, hence the +1
             // in the message.
+            // It opens first of the popups below, so that none of them replaces it.
+            IObservable<Unit> rankingResult = Observable.ReturnUnit();
             if(UniqueComponent<gv>.Instance.RankingEventResult != null && UniqueComponent<gv>.Instance.RankingEventResult.Rank > Ranking_Not_Play)
             {
-                UniqueComponent<MessageBox>.Instance.confirm("イベントランキング報酬", string.Format("第{0}位にランクインしました。", UniqueComponent<gv>.Instance.RankingEventResult.Rank + 1), null);
+                rankingResult = UniqueComponent<MessageBox>.Instance.ConfirmAsObservable("イベントランキング報酬", string.Format("第{0}位にランクインしました。", UniqueComponent<gv>.Instance.RankingEventResult.Rank + 1));
             }
 
             // The ticket button appears only while no released stage has reached
@@ -448,7 +450,7 @@ namespace Zalriro
 
                     // The commercial and review popups run in sequence, and an error in either
                     // chain goes to the default error dialog.
-                    showCommercialAsync()
+                    rankingResult.SelectMany(u => showCommercialAsync())
                         .SelectMany(u => showReviewPopupAsync())
                         .Subscribe(
                             u => {},

@@ -571,6 +571,7 @@ namespace Zalriro
 		// 指定した placement のコンテンツ取得失敗時に呼ばれます
 		public void HandlePlacementRequestFailure (TapjoyUnity.TJPlacement placement, string error)
 		{
+			UniqueComponent<NowLoading>.Instance.hide();
 		}
 
 		// 広告コンテンツtの動画読み込み完了時に呼ばれます

@@ -56,7 +56,11 @@ namespace Zalriro
 					{
 						UniqueComponent<NowLoading>.Instance.show();
 					})
-				.SelectMany(_ => WebAPI.getRankingData(getMusicId(), EventId, 0, getSortType()))
+				.SelectMany(_ => WebAPI.getRankingData(getMusicId(), EventId, 0, getSortType()).CatchIgnore((System.Exception e) =>
+					{
+						UniqueComponent<NowLoading>.Instance.hide();
+						ErrorHelper.defaultError(e);
+					}))
 				.Subscribe(response =>
 					{
 						NotRankinMessage.SetActive(false);
@@ -70,11 +74,6 @@ namespace Zalriro
 							UniqueComponent<NowLoading>.Instance.hide();
 							UniqueComponent<MessageBox>.Instance.confirm("エラー", "ランキングが登録されていません");
 						}
-					},
-					(System.Exception e) =>
-					{
-						UniqueComponent<NowLoading>.Instance.hide();
-						ErrorHelper.defaultError(e);
 					}
 				)
 				.AddTo(this);
@@ -84,7 +83,11 @@ namespace Zalriro
 					{
 						UniqueComponent<NowLoading>.Instance.show();
 					})
-				.SelectMany(_ => WebAPI.getRankingData(getMusicId(), EventId, My_Rank, getSortType()))
+				.SelectMany(_ => WebAPI.getRankingData(getMusicId(), EventId, My_Rank, getSortType()).CatchIgnore((System.Exception e) =>
+					{
+						UniqueComponent<NowLoading>.Instance.hide();
+						ErrorHelper.defaultError(e);
+					}))
 				.Subscribe(response =>
 					{
 						if (response.Ranker.Length > 0)
@@ -123,11 +126,6 @@ namespace Zalriro
 							UniqueComponent<NowLoading>.Instance.hide();
 							UniqueComponent<MessageBox>.Instance.confirm("エラー", "ランキングが登録されていません");
 						}
-					}, 
-					(System.Exception e) =>
-					{
-						UniqueComponent<NowLoading>.Instance.hide();
-						ErrorHelper.defaultError(e);
 					}
 				)
 				.AddTo(this);

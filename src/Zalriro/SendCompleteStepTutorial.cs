@@ -24,6 +24,7 @@ namespace Zalriro
 
             yield return WebAPI.updateTutorialStep()
                 .StartAsCoroutine(
+                    _ => { },
                     error =>
                         {
                             isError = true;

@@ -97,7 +97,7 @@ namespace Zalriro
 		{
 			// Waits for the first true value of IsStartCheckTutorial. Progress is read at that
 			// moment, not at Start.
-			Subscription = IsStartCheckTutorial.Where(_ => true)
+			Subscription = IsStartCheckTutorial.Where(x => x)
 			                                   .Take(1)
 			                                   .Select(_ => gv.Instance.My.TutorialProgress)
 			                                   .SelectMany(progress =>

@@ -16,9 +16,8 @@ namespace Zalriro {
 		public DateTime Now {
 			get {
 				// Server time is advanced locally by elapsed Stopwatch ticks instead of the device
-				// clock, so changing the device time does not move Now. Stopwatch ticks and
-				// DateTime ticks only match where Stopwatch.Frequency is 10,000,000.
-				return lastServerTime.AddTicks(nowTimer.ElapsedTicks);
+				// clock, so changing the device time does not move Now.
+				return lastServerTime.Add(nowTimer.Elapsed);
 			}
 			set{
 				// Each assignment re-anchors to a fresh server time and restarts the elapsed
@@ -772,10 +771,10 @@ namespace Zalriro {
 			}).ToList ();
 
 			// UserGift
+			myUserGiftList.Clear ();
 			foreach(var element in response.Gift){
 				myUserGiftList.Add(UserGift.createUserGift(element));
 			}
-			// Gifts are appended without clearing, so a second login adds the same gifts again.
 			// Unlike applyMissionResult and others, the list is sorted newest first by GetDate
 			// here.
 			myUserGiftList = myUserGiftList.OrderByDescending (x => x.GetDate).ToList();

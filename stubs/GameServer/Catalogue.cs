@@ -16,7 +16,7 @@ namespace GameServer {
 	}
 
 	static class Catalogue {
-		public const int MaxStamina = 20, StartCatFood = 5, OneRecoverTime = 300, CatAppearanceFrequency = 20;
+		public const int MaxStamina = 20, StartCatFood = 5, OneRecoverTime = 5, CatAppearanceFrequency = 20;
 		public const int MaxBeatLevel = 9, GaugePerLevel = 100, UnlockLevel = 3, ReleaseCatPrice = 10;
 
 		// NeedStamina by difficulty (Easy, Normal, Hard).
@@ -35,7 +35,7 @@ namespace GameServer {
 			new RateData { Id = "RT0010004", CatFood = 10, Type = 4, Bait = 1 },
 		};
 
-		// The one ranking event: every score uploaded while it runs adds to the player's total.
+		// The one ranking event: every score of its song uploaded while it runs adds to the player's total.
 		// Its song is its own stage's only; it must not be one of the normal stages' songs.
 		public const string EventId = "EV0010001";
 		public static readonly string[] EventSongs = { "MC0010002" };
@@ -50,11 +50,22 @@ namespace GameServer {
 			(1, 9, new RewardData { ItemId = "", Name = "きゃっとふ〜ど", Type = 0, Count = 5 }),
 		};
 
+		// Rewards of an achievement event (--event-type 1): given as the event stage reaches each beat
+		// level; the last one for the last level.
+		public static readonly (int Level, bool Last, RewardData Reward)[] LevelRewards = {
+			(2, false, new RewardData { ItemId = "", Name = "きゃっとふ〜ど", Type = 0, Count = 3 }),
+			(3, false, new RewardData { ItemId = "CT0010003", Name = "ねこ", Type = 4, Count = 1 }),
+			(MaxBeatLevel, true, new RewardData { ItemId = "", Name = "プレミアムまたたび", Type = 3, Count = 10 }),
+		};
+
 		public static readonly RewardData[] RewardCodes = {
 			new RewardData { Code = "NEKOBEAT", ItemId = "", Name = "きゃっとふ〜ど", Type = 0, Count = 5 },
 			new RewardData { Code = "NEWCAT", ItemId = "CT0010001", Name = "ねこ", Type = 4, Count = 1 },
 			new RewardData { Code = "EVENTFOOD", ItemId = "", Name = "限定きゃっとふ〜ど", Type = 5, Count = 3 },
 		};
+
+		// What another player's invite code gives to both players.
+		public static readonly RewardData InviteReward = new RewardData { Code = "INVITE", ItemId = "", Name = "きゃっとふ〜ど", Type = 0, Count = 3 };
 
 		// Cat food for each store product of UnityIAP.Product_Id_List.
 		public static readonly (string Id, int CatFood)[] Products = {

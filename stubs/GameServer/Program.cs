@@ -37,8 +37,8 @@ namespace GameServer {
 	class Player {
 		public long Id;
 		public string Name = "", InviteCode = "", LimitedEventId = "";
-		public bool IsGuest, Reviewed;
-		public int CatFood, Stamina, TutorialStep, Plays, LimitedCatFood;
+		public bool IsGuest, Reviewed, EventResultSeen;
+		public int CatFood, Stamina, TutorialStep, Plays, LimitedCatFood, Invites;
 		public DateTime LastRecoverTime, LimitedLimitDate;
 		public int[] Baits = new int[7];
 		public Dictionary<string, int> Cats = new(), MaxDifficulty = new();
@@ -56,10 +56,12 @@ namespace GameServer {
 		static readonly Random random = new Random(1);
 		static readonly DateTime started = DateTime.Now;
 		static Version supported = GameConfig.Version;
-		static int tutorialStep = 1, beatLevel = 1;
+		static int tutorialStep = 1, beatLevel = 1, eventType;
+		static TimeSpan later;
 		static long lastGiftId;
+		static bool exam;
 
-		static DateTime Now => DateTime.Now;
+		static DateTime Now => DateTime.Now + later;
 		static DateTime EventStart => started.Date.AddDays(-1);
 		static DateTime EventEnd => started.Date.AddDays(14);
 
@@ -69,6 +71,8 @@ namespace GameServer {
 				if (args[i] == "--tutorial-step") tutorialStep = int.Parse(args[++i]);
 				else if (args[i] == "--supported") supported = new Version(args[++i]);
 				else if (args[i] == "--beat-level") beatLevel = int.Parse(args[++i]);
+				else if (args[i] == "--exam") exam = true;
+				else if (args[i] == "--event-type") eventType = int.Parse(args[++i]);
 				else port = int.Parse(args[i]);
 			}
 			var listener = new HttpListener();
@@ -89,6 +93,11 @@ namespace GameServer {
 
 		static void answer(HttpListenerContext context) {
 			var path = context.Request.Url.AbsolutePath;
+			// The stand-in's clock: POST /clock?days=N moves the server's time on (or back) by N days.
+			if (context.Request.HttpMethod == "POST" && path == "/clock") {
+				later += TimeSpan.FromDays(double.Parse(context.Request.QueryString["days"] ?? "0", CultureInfo.InvariantCulture));
+				return;
+			}
 			if (context.Request.HttpMethod != "POST" || !path.StartsWith("/api/")) {
 				context.Response.StatusCode = 404;
 				return;
@@ -174,7 +183,10 @@ namespace GameServer {
 		}
 
 		static JsonObject loginResult(Player p) {
-			var rewards = EventRewards.Select(x => reward(x.Reward, new JsonObject { ["EventId"] = EventId, ["FromRank"] = x.From, ["ToRank"] = x.To }));
+			var rewards = EventRewards.Where(_ => eventType == 0).Select(x => reward(x.Reward, new JsonObject { ["EventId"] = EventId, ["FromRank"] = x.From, ["ToRank"] = x.To }));
+			var levels = LevelRewards.Where(_ => eventType == 1).Select(x => (x.Last, Json: reward(x.Reward, new JsonObject { ["EventId"] = EventId, ["BeatLevel"] = x.Level }))).ToList();
+			var picks = EventRewards.Select(x => x.Reward).Where(_ => eventType == 0).Concat(LevelRewards.Select(x => x.Reward).Where(_ => eventType == 1)).Where(x => x.Type == 4);
+			var result = eventResult(p);
 			return new JsonObject {
 				["MyData"] = new JsonObject {
 					["Id"] = p.Id, ["Name"] = p.Name, ["DbCache"] = false, ["CatFood"] = p.CatFood, ["Stamina"] = p.Stamina,
@@ -184,14 +196,14 @@ namespace GameServer {
 				["UserBaites"] = userBaits(p), ["PlayableMission"] = missions(p), ["Gift"] = gifts(p), ["StageInfo"] = stages(p),
 				["BaitShopItems"] = array(Rates.Select(x => new JsonObject { ["Id"] = x.Id, ["CatFood"] = x.CatFood, ["Type"] = x.Type, ["Bait"] = x.Bait })),
 				["EventInfo"] = array(new[] { new JsonObject {
-					["EventId"] = EventId, ["EventMissionIds"] = string.Join(",", EventSongs), ["Type"] = 0, ["StageId"] = EventStage.Id,
+					["EventId"] = EventId, ["EventMissionIds"] = string.Join(",", EventSongs), ["Type"] = eventType, ["StageId"] = EventStage.Id,
 					["StartDate"] = date(EventStart), ["EndDate"] = date(EventEnd), ["ViewStartDate"] = date(EventStart), ["ViewEndDate"] = date(EventEnd.AddDays(2)),
 				} }),
 				["UserEventInfo"] = array(new[] { userEvent(p) }),
-				["EventPickUpRewardInfo"] = array(EventRewards.Where(x => x.Reward.Type == 4).Select(x => reward(x.Reward, new JsonObject { ["EventId"] = EventId }))),
-				["EventAchievementRewardInfo"] = new JsonArray(), ["LastEventAchievementRewardInfo"] = new JsonArray(), ["RankingEventRewardInfo"] = array(rewards),
-				["RankingEventResult"] = new JsonObject { ["EventId"] = "", ["Score"] = 0, ["Rank"] = -1 },
-				["TutorialStep"] = p.TutorialStep, ["IsExam"] = false, ["InviteRewardInfo"] = new JsonArray(), ["IsShowReviewPopup"] = showReview(p),
+				["EventPickUpRewardInfo"] = array(picks.Select(x => reward(x, new JsonObject { ["EventId"] = EventId }))),
+				["EventAchievementRewardInfo"] = array(levels.Where(x => !x.Last).Select(x => x.Json)), ["LastEventAchievementRewardInfo"] = array(levels.Where(x => x.Last).Select(x => x.Json)),
+				["RankingEventRewardInfo"] = array(rewards), ["RankingEventResult"] = result,
+				["TutorialStep"] = p.TutorialStep, ["IsExam"] = exam, ["InviteRewardInfo"] = invites(p), ["IsShowReviewPopup"] = showReview(p),
 			};
 		}
 
@@ -206,7 +218,7 @@ namespace GameServer {
 		static JsonObject sendReviewIntention(Player p, JsonObject data) {
 			if (p.Reviewed) throw new Refused(ErrorCode.Already_Review);
 			p.Reviewed = true;
-			if (flag(data, "IsWriteIntention")) give(p, 0, 3, "レビューキャンペーン");
+			if (flag(data, "IsWriteIntention")) give(p, 3, 50, "レビューキャンペーン");
 			return new JsonObject { ["Gift"] = gifts(p) };
 		}
 
@@ -253,6 +265,8 @@ namespace GameServer {
 				Great = number(data, "GreatCount"), Good = number(data, "GoodCount"), Bad = number(data, "BadCount"), Miss = number(data, "MissCount"),
 			};
 			p.Plays++;
+			// A play during the tutorial moves it a phase on: its result shows phase 2, the next play's phase 3.
+			if (p.TutorialStep == 1 || p.TutorialStep == 2) p.TutorialStep++;
 			var ids = data["CatIds"] as JsonArray ?? new JsonArray();
 			var counts = data["CatCounts"] as JsonArray ?? new JsonArray();
 			for (var i = 0; i < ids.Count && i < counts.Count; i++) {
@@ -283,6 +297,7 @@ namespace GameServer {
 				p.Stamina = Math.Max(p.Stamina, MaxStamina);
 				p.LastRecoverTime = Now;
 				give(p, 0, 1, "び〜とレベルアップボーナス");
+				if (stage == EventStage && eventType == 1) foreach (var x in LevelRewards.Where(x => x.Level == state.Level)) give(p, x.Reward.Type, x.Reward.Count, "イベント報酬", x.Reward.ItemId);
 				reserved = true;
 				progress = 1;
 				var next = Array.IndexOf(Stages, stage) + 1;
@@ -291,7 +306,7 @@ namespace GameServer {
 					progress = 2;
 				}
 			}
-			if (Now > EventStart && Now < EventEnd) {
+			if (EventSongs.Contains(mission) && Now > EventStart && Now < EventEnd) {
 				var e = p.EventPlay ??= new Play();
 				e.Score += play.Score;
 				e.MaxCombo = Math.Max(e.MaxCombo, play.MaxCombo);
@@ -326,8 +341,12 @@ namespace GameServer {
 		}
 
 		static JsonObject completeRewardCode(Player p, JsonObject data) {
-			var code = RewardCodes.FirstOrDefault(x => string.Equals(x.Code, text(data, "InputCode").Trim(), StringComparison.OrdinalIgnoreCase)) ?? throw new Refused(ErrorCode.Not_Found_Serial_Code);
-			if (!p.UsedCodes.Add(code.Code)) throw new Refused(ErrorCode.Already_Used_Serial_Code);
+			var input = text(data, "InputCode").Trim();
+			// Another player's invite code, one per player, gives the inviter the same reward, shown at its next login.
+			var inviter = byDevice.Values.FirstOrDefault(x => x != p && string.Equals(x.InviteCode, input, StringComparison.OrdinalIgnoreCase));
+			var code = inviter != null ? InviteReward : RewardCodes.FirstOrDefault(x => string.Equals(x.Code, input, StringComparison.OrdinalIgnoreCase)) ?? throw new Refused(ErrorCode.Not_Found_Serial_Code);
+			if (!p.UsedCodes.Add(code.Code)) throw new Refused(inviter != null ? ErrorCode.Already_Input_Invite_Core : ErrorCode.Already_Used_Serial_Code);
+			if (inviter != null) { give(inviter, code.Type, code.Count, "招待報酬", code.ItemId); inviter.Invites++; }
 			var isNew = code.Type == 4 && !p.Cats.ContainsKey(code.ItemId);
 			give(p, code.Type, code.Count, "シリアルコード", code.ItemId);
 			return new JsonObject { ["Reward"] = array(new[] { reward(code, new JsonObject { ["IsNew"] = isNew }) }), ["Gift"] = gifts(p) };
@@ -344,18 +363,19 @@ namespace GameServer {
 		static JsonObject receiveGift(Player p, JsonObject data) {
 			var ids = (data["GiftIds"] as JsonArray ?? new JsonArray()).Select(x => x.GetValue<long>()).Distinct().ToList();
 			var chosen = ids.Select(id => p.Gifts.FirstOrDefault(x => x.Id == id) ?? throw new Refused(ErrorCode.Not_Found_Gift)).ToList();
-			if (chosen.Any(x => x.LimitDate < Now)) throw new Refused(ErrorCode.Limited_Over_Gift);
-			foreach (var gift in chosen) {
+			// A chosen gift past its limit is dropped unreceived and counted as expired.
+			var expired = chosen.Where(x => x.LimitDate < Now).ToList();
+			expired.ForEach(x => p.Gifts.Remove(x));
+			foreach (var gift in chosen.Except(expired)) {
 				if (gift.Type == 0) p.CatFood += gift.Count;
 				else if (gift.Type == 4) addCat(p, gift.CatId, gift.Count);
 				else if (gift.Type == 5) { p.LimitedCatFood += gift.Count; p.LimitedEventId = EventId; p.LimitedLimitDate = EventEnd; }
 				else p.Baits[gift.Type <= 3 ? gift.Type : gift.Type - 2] += gift.Count;
 				p.Gifts.Remove(gift);
 			}
-			var expired = p.Gifts.RemoveAll(x => x.LimitDate < Now);
 			return new JsonObject {
 				["Gift"] = gifts(p), ["CatFood"] = p.CatFood, ["LimitedCatFood"] = limited(p), ["UserBaits"] = userBaits(p),
-				["UserCats"] = userCats(p), ["ExpiredGiftCount"] = expired,
+				["UserCats"] = userCats(p), ["ExpiredGiftCount"] = expired.Count,
 			};
 		}
 
@@ -416,15 +436,16 @@ namespace GameServer {
 		static StageData playable(Player p, string stageId, string mission, int difficulty) {
 			var stage = Stages.Append(EventStage).FirstOrDefault(x => x.Id == stageId && p.Stages.ContainsKey(x.Id));
 			if (stage == null || !stage.Songs.Contains(mission) || difficulty < 0 || difficulty > p.MaxDifficulty[mission]) throw new Refused(ErrorCode.Invalid_Argument);
+			if (stage == EventStage && Now >= EventEnd) throw new Refused(ErrorCode.Event_Already_Finish);
 			return stage;
 		}
 
-		// Stamina comes back one point per OneRecoverTime seconds up to the maximum.
+		// Stamina comes back one point per OneRecoverTime minutes up to the maximum.
 		static void recover(Player p) {
 			if (p.Stamina >= MaxStamina) return;
-			var points = (int)((Now - p.LastRecoverTime).TotalSeconds / OneRecoverTime);
+			var points = (int)((Now - p.LastRecoverTime).TotalMinutes / OneRecoverTime);
 			p.Stamina = Math.Min(MaxStamina, p.Stamina + points);
-			p.LastRecoverTime = p.Stamina >= MaxStamina ? Now : p.LastRecoverTime.AddSeconds(points * OneRecoverTime);
+			p.LastRecoverTime = p.Stamina >= MaxStamina ? Now : p.LastRecoverTime.AddMinutes(points * OneRecoverTime);
 		}
 
 		static void addCat(Player p, string id, int count) => p.Cats[id] = p.Cats.GetValueOrDefault(id) + count;
@@ -434,6 +455,13 @@ namespace GameServer {
 		}
 
 		static bool showReview(Player p) => !p.Reviewed && p.Plays >= 3;
+
+		// The invite rewards earned since the last login, told once.
+		static JsonArray invites(Player p) {
+			var list = array(Enumerable.Repeat(InviteReward, p.Invites).Select(x => reward(x, new JsonObject())));
+			p.Invites = 0;
+			return list;
+		}
 
 		// GameModel's thresholds on (perfect + great/2 + good/4) / notes: 0 is D, 11 is SS.
 		static int scoreRank(Play play, long notes) {
@@ -467,7 +495,7 @@ namespace GameServer {
 		}
 
 		static JsonArray stages(Player p) {
-			return array(p.Stages.OrderBy(x => x.Key == EventStage.Id).Select(x => {
+			return array(p.Stages.Where(x => x.Key != EventStage.Id || Now < EventEnd).OrderBy(x => x.Key == EventStage.Id).Select(x => {
 				var stage = Stages.Append(EventStage).First(s => s.Id == x.Key);
 				return new JsonObject {
 					["Id"] = x.Key, ["Category"] = stage == EventStage ? 2 : 0, ["CurrentBeatGauge"] = x.Value.Gauge, ["MaxBeatGauge"] = GaugePerLevel * (long)x.Value.Level,
@@ -476,12 +504,23 @@ namespace GameServer {
 			}));
 		}
 
-		// Rank is zero-based, -1 before the player's first score in the event.
+		// Rank is zero-based, -1 before the player's first score in the event. The beat level is the
+		// event stage's in an achievement event; a ranking event has none (0).
 		static JsonObject userEvent(Player p) {
 			return new JsonObject {
 				["EventId"] = EventId, ["Score"] = p.EventPlay?.Score ?? 0, ["Rank"] = ranking(null, EventId, 2).FindIndex(x => x.Player == p),
-				["BeatLevel"] = p.Stages[Stages[0].Id].Level,
+				["BeatLevel"] = eventType == 1 && p.Stages.TryGetValue(EventStage.Id, out var stage) ? stage.Level : 0,
 			};
+		}
+
+		// Once a ranking event has ended, the player's first login after it tells their zero-based rank
+		// and brings the reward of its band as a gift; otherwise rank -1.
+		static JsonObject eventResult(Player p) {
+			var rank = ranking(null, EventId, 2).FindIndex(x => x.Player == p);
+			if (eventType != 0 || Now < EventEnd || rank < 0 || p.EventResultSeen) return new JsonObject { ["EventId"] = "", ["Score"] = 0, ["Rank"] = -1 };
+			p.EventResultSeen = true;
+			foreach (var x in EventRewards.Where(x => x.From <= rank && rank <= x.To)) give(p, x.Reward.Type, x.Reward.Count, "イベントランキング報酬", x.Reward.ItemId);
+			return new JsonObject { ["EventId"] = EventId, ["Score"] = p.EventPlay.Score, ["Rank"] = rank };
 		}
 
 		static JsonObject reward(RewardData r, JsonObject extra) {

@@ -1,6 +1,7 @@
 // Stand-in for the Tapjoy SDK (TapjoyUnity.Tapjoy, TJPlacement; not available here): a placement's
 // content is requested, becomes ready and is shown on the next frame, and is dismissed the frame
-// after. Nothing is earned unless a test calls Tapjoy.EarnCurrency.
+// after. Nothing is earned unless a test calls Tapjoy.EarnCurrency; a request fails only when a test
+// sets TJPlacement.FailNext.
 using System;
 using UnityEngine.Events;
 
@@ -34,13 +35,20 @@ namespace TapjoyUnity {
 		public static event Action<TJPlacement> OnContentReady;
 		public static event Action<TJPlacement> OnContentShow;
 		public static event Action<TJPlacement> OnContentDismiss;
+		public static bool FailNext;
 
 		public static TJPlacement CreatePlacement(string name) {
 			return new TJPlacement();
 		}
 
 		public void RequestContent() {
+			bool fail = FailNext;
+			FailNext = false;
 			Later.Soon(() => {
+				if (fail) {
+					OnRequestFailure?.Invoke(this, "no content");
+					return;
+				}
 				OnRequestSuccess?.Invoke(this);
 				OnContentReady?.Invoke(this);
 			});

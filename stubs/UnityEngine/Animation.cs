@@ -36,16 +36,21 @@ namespace UnityEngine {
 	public struct AnimatorStateInfo {
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
+		internal string name;
+
+		public bool IsName(string name) { return this.name == name; }
 	}
 
 	public class Animator : Behaviour {
 		[SerializeField] float stateLength = 1f;
 		float elapsed;
+		string state;
 
-		public void SetTrigger(string name) { elapsed = 0f; }
+		// A trigger enters the state of its name.
+		public void SetTrigger(string name) { state = name; elapsed = 0f; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			return new AnimatorStateInfo { length = stateLength, normalizedTime = stateLength > 0f ? elapsed / stateLength : 1f };
+			return new AnimatorStateInfo { name = state, length = stateLength, normalizedTime = stateLength > 0f ? elapsed / stateLength : 1f };
 		}
 
 		void OnEnable() { elapsed = 0f; }

@@ -11,13 +11,13 @@ using Zalriro.Player;
 namespace Zalriro.Tests {
 	// A song played from GameMain to GameResult through the player's scenes and the stand-in server.
 	public class GameTests {
-		static GameModel.GameData Data => UniqueComponent<GameModel>.Instance.Data;
+		internal static GameModel.GameData Data => UniqueComponent<GameModel>.Instance.Data;
 		static MusicScore Easy => Resources.Load<MusicScore>("Assets/MC001/MC0010001/Easy");
-		static string Scene => SceneManager.GetActiveScene().name;
-		static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
+		internal static string Scene => SceneManager.GetActiveScene().name;
+		internal static string Text(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
 
 		// A player of this device, logged in, starting the song at the difficulty.
-		static int Enter(string device, MusicScore.Difficulity difficulty = MusicScore.Difficulity.Easy) {
+		internal static int Enter(string device, MusicScore.Difficulity difficulty = MusicScore.Difficulity.Easy) {
 			Engine.Reset();
 			SystemInfo.deviceUniqueIdentifier = device;
 			Engine.BuildScenes = Scenes.Order;
@@ -35,7 +35,7 @@ namespace Zalriro.Tests {
 			return login.MyData.Stamina;
 		}
 
-		static void Until(Func<bool> done, float seconds = 60) {
+		internal static void Until(Func<bool> done, float seconds = 60) {
 			for (int frames = (int)(seconds * 60); !done(); frames--) {
 				Assert.True(frames > 0, "timed out");
 				Engine.Frame();
@@ -52,7 +52,7 @@ namespace Zalriro.Tests {
 		}
 
 		// Waits for the dialog, lets it settle and taps its button; returns its caption.
-		static string Answer(string button) {
+		internal static string Answer(string button) {
 			MessageBox box = null;
 			Until(() => (box = UniqueComponent<MessageBox>.Instance) != null && box.isActiveAndEnabled);
 			Engine.Run(0.5f);
@@ -70,7 +70,7 @@ namespace Zalriro.Tests {
 			foreach (int lane in lanes) Program.Do("up TapPoint" + lane);
 		}
 
-		static void Hit(int lane, float time, float hold = 0) { Hit(new[] { lane }, time, hold); }
+		internal static void Hit(int lane, float time, float hold = 0) { Hit(new[] { lane }, time, hold); }
 
 		// Every note of the chart hit at its time; a long note held to its end, a barrage tapped its count.
 		static void PlayAll(MusicScore score) {

@@ -1,0 +1,147 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+using static Zalriro.Tests.PlayerTests;
+
+namespace Zalriro.Tests {
+	// The options screens and the main menu's dialogs, through the player's scene table and commands.
+	public class OptionsTests {
+		public OptionsTests() {
+			Debug.isDebugBuild = false;
+			Application.systemLanguage = SystemLanguage.English;
+		}
+
+		// A new player of the device from the title to the main menu, named Mio; `prepare` runs once
+		// logged in. Returns the main menu's screen with its first dialog.
+		static string ToMenu(string device = "options", Action prepare = null) {
+			SystemInfo.deviceUniqueIdentifier = device;
+			Boot();
+			Play("wait 1", "tap TouchScreenButton", "wait 1");
+			prepare?.Invoke();
+			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "screen");
+		}
+
+		// The main menu, its first dialog closed, then the commands.
+		static string Menu(params string[] commands) {
+			ToMenu();
+			return Play(new[] { "tap OK", "wait 1" }.Concat(commands).ToArray());
+		}
+
+		// A returning player's launch: the title, the prologue, the main menu.
+		static string Launch() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 2", "screen"); }
+
+		static void Upload() {
+			gv.Instance.applyMissionResult(Support.Await(WebAPI.uploadMissionResult("MC0010001", "ST0010001", 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, new string[0], new int[0], true, false)));
+		}
+
+		[Fact]
+		public void CalibrationStepsByOneAndTheTimingTestSetsItFromTheKeyPresses() {
+			using (new Server("--tutorial-step", "0")) {
+				Assert.Contains("text CalibrationText: 0\n", Menu("tap OptionsButton", "tap SettingsButton", "wait 1", "screen"));
+				Assert.Contains("text CalibrationText: 1\n", Play("tap CalibrationRightButton", "screen"));
+				Assert.Contains("text CalibrationText: -1\n", Play("tap CalibrationLeftButton", "tap CalibrationLeftButton", "screen"));
+				Assert.Equal(-1, PlayerPrefs.GetInt("Settings_Calibration_Time"));
+				// Each command runs a frame of its own: the presses come at 2.05, 4.08 and 6.12 s of the song, 0.08 s late on average.
+				Play("tap CalibrationTestButton", "wait 2", "key Z", "wait 2", "key Z");
+				Assert.True(GameObject.Find("CalibrationTestBGM").GetComponent<AudioSource>().isPlaying);
+				Assert.Contains("text CalibrationText: 8\n", Play("wait 2", "key Z", "wait 5", "screen"));
+				// Back to 0: GameSettings keeps the offset in a static for the songs of other tests.
+				Play(Enumerable.Repeat("tap CalibrationLeftButton", 8).ToArray());
+			}
+		}
+
+		[Fact]
+		public void AHelpEntryOpensItsCaptionAndMessage() {
+			using (new Server("--tutorial-step", "0")) {
+				Assert.Contains("dialog あそびかた: 流れてくる音符にあわせて / タップしてね [OK]", Menu("tap OptionsButton", "tap HelpButton", "wait 1", "tap あそびかた", "wait 1", "screen"));
+			}
+		}
+
+		[Fact]
+		public void ThePictureBookTurnsItsPagesAndGoesBackFromTheLast() {
+			using (new Server("--tutorial-step", "0")) {
+				string first = Menu("tap OptionsButton", "tap HelpButton", "wait 1", "tap TutorialButton", "wait 1", "screen");
+				Assert.Contains("text Title: 音符にあわせてタップ\n", first);
+				Assert.Contains("\nbutton NextButton\nbutton CatFoodButton", first);
+				string last = Play("tap NextButton", "tap NextButton", "screen");
+				Assert.Contains("text Title: またたびでねこをよぼう\n", last);
+				Assert.Contains("\nbutton BackButton\nbutton PrevButton\nbutton CatFoodButton", last);
+				Assert.Contains("\nbutton PrevButton\nbutton NextButton\nbutton CatFoodButton", Play("tap PrevButton", "screen"));
+				Assert.Contains("button OptionsButton", Play("tap NextButton", "tap BackButton", "wait 1", "screen"));
+			}
+		}
+
+		[Fact]
+		public void ACatalogueCodeGivesItsGiftOnceAndAnEmptyFieldIsRefused() {
+			using (new Server("--tutorial-step", "0")) {
+				Assert.Contains("dialog エラー: 無効なコードです [OK]", Menu("tap OptionsButton", "tap InputCode", "wait 1", "tap SendCodeButton", "wait 1", "screen"));
+				Assert.Contains("input CodeField: ここにコードを入れてね\nbutton SendCodeButton\nbutton BackButton\nbutton CatFoodButton\ndialog コードにゅうりょく: コード入力かんりょう / ギフトをチェックしてね [OK]",
+					Play("tap OK", "wait 1", "type CodeField nekobeat", "tap SendCodeButton", "wait 1", "screen"));
+				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "シリアルコード" && x.Name == "きゃっとふ〜ど" && x.Count == 5);
+				Assert.Contains("dialog エラー: 既に使用されているシリアルコードです [OK]", Play("tap OK", "wait 1", "type CodeField NEKOBEAT", "tap SendCodeButton", "wait 1", "screen"));
+			}
+		}
+
+		[Fact]
+		public void TheLineInviteSendsTheCodeAndTheInviterSeesItsRewardAtTheNextLogin() {
+			using (new Server("--tutorial-step", "0")) {
+				ToMenu("inviter");
+				string line = Uri.UnescapeDataString(Play("tap OK", "wait 1", "tap OptionsButton", "tap LINEInviteButton", "wait 1", "tap LINEInviteButton"));
+				Assert.Contains("OpenURL: http://line.me/R/msg/text/?招待コード：\nINV000001\n\niOSをお使いの方はこちら↓\n" + GameConfig.Invite_Url_IOS
+					+ "\n\nAndroid端末をお使いの方はこちら↓\n" + GameConfig.Invite_Url_Android + "\n", line);
+				ToMenu("invitee");
+				Assert.Contains("dialog コードにゅうりょく", Play("tap OK", "wait 1", "tap OptionsButton", "tap InputCode", "wait 1", "type CodeField INV000001", "tap SendCodeButton", "wait 1", "screen"));
+				SystemInfo.deviceUniqueIdentifier = "inviter";
+				Boot();
+				Launch();
+				Assert.True(GameObject.Find("InviteReward").activeInHierarchy);
+				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "招待報酬");
+				Assert.Contains("button OptionsButton", Play("tap OK", "wait 1", "tap BackButton", "screen"));
+			}
+		}
+
+		[Fact]
+		public void CreditTransactionsAndContactOpenFromTheOptions() {
+			using (new Server("--tutorial-step", "0")) {
+				Assert.Contains("dialog クレジット: ねこび〜と♪ / Music : Zalriro / Program : Velrono [OK]", Menu("tap OptionsButton", "tap CreditButton", "wait 1", "screen"));
+				Play("tap OK", "wait 1", "tap SCTButton");
+				Assert.True(GameObject.Find("Specified_Commercial_Transaction").activeInHierarchy);
+				string mail = Uri.UnescapeDataString(Play("tap BackButton", "tap ContactButton"));
+				Assert.Contains("OpenURL: mailto:support@mail.example?subject=ねこび〜と に関する問い合わせ&body=\n\n\n\n---------以下の内容は消去せずに送信してください---------\nID : 1\nName : Mio\nDevice : "
+					+ SystemInfo.deviceModel + "\nOS : " + SystemInfo.operatingSystem + "\nVer : " + GameConfig.Version + "\nLanguage : English\n", mail);
+			}
+		}
+
+		[Fact]
+		public void TheReviewCampaignAfterThreePlaysThanksAYesWithAGiftAndTakesANo() {
+			using (new Server("--tutorial-step", "0")) {
+				ToMenu("reviewer", () => { Upload(); Upload(); Upload(); });
+				Assert.Contains("お手数だけどもう一度書いてみてね [Yes No]", Play("tap OK", "wait 1", "screen"));
+				string yes = Play("tap Yes", "wait 2", "screen");
+				Assert.Contains("OpenURL: " + GameConfig.Review_Url, yes);
+				Assert.Contains("dialog レビューキャンペーン: レビューを書いてくれたお礼を送ったよ / ギフトをチェックしてね [OK]", yes);
+				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "レビューキャンペーン" && x.Name == "プレミアムまたたび" && x.Count == 50);
+				ToMenu("declines", () => { Upload(); Upload(); Upload(); });
+				Assert.DoesNotContain("dialog", Play("tap OK", "wait 1", "tap No", "wait 2", "screen"));
+				Assert.DoesNotContain(gv.Instance.UserGiftList, x => x.Reason == "レビューキャンペーン");
+				Assert.False(Support.Await(WebAPI.login("")).IsShowReviewPopup);
+			}
+		}
+
+		[Fact]
+		public void TheFirstCommercialIsShownOnceAndNotAgainToday() {
+			using (new Server("--tutorial-step", "0")) {
+				Assert.Contains("dialog ラウンドワンコラボイベント: ラウンドワンコラボイベント開催中！", ToMenu());
+				Play("tap OK", "wait 1");
+				Assert.True(PlayerPrefs.HasKey("IsNotDisplayCommercialToday_" + gv.Instance.Now.ToString("d") + "_1"));
+				SceneCoordinator.Instance.toTitleMenu();
+				string again = Launch();
+				Assert.Contains("scene MainMenu", again);
+				Assert.DoesNotContain("dialog", again);
+				Assert.False(PlayerPrefs.HasKey("IsDisplayCommercialAfterLogin_1"));
+			}
+		}
+	}
+}
