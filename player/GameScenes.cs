@@ -107,24 +107,6 @@ namespace Zalriro.Player {
 			Engine.Set(result, "ForceTutorialPhase2", phase2);
 		}
 
-		// The main menu's "MusicSelect" menu (inactive until MenuController pushes it): the song, its
-		// difficulty buttons with their level gauges and stamina, and the chosen baits' icons.
-		public static GameObject MusicSelect(Transform parent) {
-			var select = Add<MusicSelect>("MusicSelect", parent);
-			var t = select.transform;
-			foreach (var name in new[] { "EasyLevelGauge", "NormalLevelGauge", "HardLevelGauge" }) {
-				var gauge = Child(name, t, Vector3.zero);
-				for (int i = 0; i < 10; i++) Add<Image>(name + i, gauge.transform);
-				Engine.Set(select, name, gauge);
-			}
-			Engine.Set(select, "LevelOn", Sprite("MusicSelect/LevelOn"));
-			Engine.Set(select, "LevelOff", Sprite("MusicSelect/LevelOff"));
-			Engine.Set(select, "Baits", new[] { "None", "Free", "Event", "Purchase" }.Select(x => Child(x, t, Vector3.zero)).ToArray());
-			Engine.Set(select, "FeatherToys", new[] { "None", "Normal_Feather_Toy", "Great_Feather_Toy", "Premium_Feather_Toy" }.Select(x => Child(x, t, Vector3.zero)).ToArray());
-			select.gameObject.SetActive(false);
-			return select.gameObject;
-		}
-
 		// A window of the result: inactive until its step of the result shows it.
 		static GameObject Window(GameResult result, string name) {
 			var window = Child(name, result.transform, Vector3.zero, false);
