@@ -5,16 +5,13 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Velrono.Unity.Utils;
 
-using Object = UnityEngine.Object;
+using static Zalriro.Player.Scenes;
 
 namespace Zalriro.Player {
 	public static class GameScenes {
 		public const int Lanes = 3;
-		static readonly string[] Singletons = { "Prefabs/gv", "Prefabs/CommonUI", "Prefabs/NowLoading", "Prefabs/MessageBox", "Prefabs/MusicPlayer" };
 		static readonly string[] Ranks = { "D", "D+", "C", "C+", "B", "B+", "A", "A+", "S-", "S", "S+", "SS" };
-		const int Rarities = 13;
 
 		public static void GameMain() {
 			Loader("Prefabs/GameModel");
@@ -27,7 +24,7 @@ namespace Zalriro.Player {
 				for (int i = 0; i < Lanes; i++) {
 					var tap = Add<TapPoint>("TapPoint" + i, game.transform, new Vector3(2f * i - 2f, -3f));
 					Engine.Set(tap, "Id", i);
-					Engine.Set(tap, "Decisions", new[] { "Miss", "Good", "Great", "Perfect" }.Select(x => Label(x, tap.transform, false)).ToArray());
+					Engine.Set(tap, "Decisions", new[] { "Miss", "Good", "Great", "Perfect" }.Select(x => Label(x, tap.transform, active: false)).ToArray());
 					Pointer(tap.gameObject, tap);
 					taps[i] = tap.gameObject;
 					spawns[i] = Child("Spawn" + i, game.transform, new Vector3(2f * i - 2f, 4f));
@@ -72,7 +69,7 @@ namespace Zalriro.Player {
 			Loader();
 			var result = Add<GameResult>("GameResult");
 			var t = result.transform;
-			Engine.Set(result, "RankObjs", Ranks.Select(x => Label("Rank" + x, t, false, x)).ToArray());
+			Engine.Set(result, "RankObjs", Ranks.Select(x => Label("Rank" + x, t, x, false)).ToArray());
 			Engine.Set(result, "RarityFrames", Ranks.Select(x => Sprite("RarityFrame/" + x)).ToArray());
 			Engine.Set(result, "RaritySymbols", Ranks.Select((x, i) => i < 8 ? null : Sprite("RaritySymbol/" + x)).ToArray());
 			var back = Add<Button>("Back", t);
@@ -88,9 +85,9 @@ namespace Zalriro.Player {
 			var newCat = Window(result, "NewCatWindow");
 			Engine.Set(result, "NewCatAnimation", Animated("NewCatAnimation", newCat.transform, 1f));
 			Engine.Set(result, "NewCat", Add<Image>("NewCat", newCat.transform));
-			Label("NewCatText", newCat.transform, true, "NEW");
+			Label("NewCatText", newCat.transform, "NEW");
 			Engine.Set(result, "GetBaitsCount", Add<Text>("GetBaitsCount", Window(result, "GetBaitWindow").transform));
-			Label("HiscoreText", Window(result, "HiscoreWindow").transform, true, "ハイスコア");
+			Label("HiscoreText", Window(result, "HiscoreWindow").transform, "ハイスコア");
 
 			var lucky = Window(result, "LuckyChanceWindow");
 			foreach (var name in new[] { "PlayLuckyChance", "BackButtonLuckyChance" }) Engine.Set(result, name, Add<Button>(name, lucky.transform));
@@ -140,32 +137,6 @@ namespace Zalriro.Player {
 				entry.callback.AddListener(_ => call());
 				trigger.triggers.Add(entry);
 			}
-		}
-
-		static GameObject Label(string name, Transform parent, bool active, string text = null) {
-			var label = Add<Text>(name, parent);
-			label.text = text ?? name;
-			label.gameObject.SetActive(active);
-			return label.gameObject;
-		}
-
-		static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
-
-		static void Loader(params string[] more) {
-			Add<UniqueObjectLoader>("UniqueObjectLoader").Objects = Singletons.Concat(more).Select(path => Resources.Load(path)).ToList();
-		}
-
-		static GameObject Child(string name, Transform parent, Vector3 position, bool active = true) {
-			var go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.transform.localPosition = position;
-			go.SetActive(active);
-			return go;
-		}
-
-		static T Add<T>(string name, Transform parent = null, Vector3 position = default) where T : Component {
-			var go = parent == null ? new GameObject(name) : Child(name, parent, position);
-			return go.AddComponent<T>();
 		}
 	}
 }

@@ -9,7 +9,8 @@ using UnityEngine.UI;
 
 namespace Zalriro.Player {
 	public static partial class Scenes {
-		const int CatSlots = 4, LevelImages = 10, Rarities = 13;
+		const int CatSlots = 4, LevelImages = 10;
+		internal const int Rarities = 13;
 
 		static void MainMenu() {
 			Loader();
@@ -111,25 +112,6 @@ namespace Zalriro.Player {
 				.Select(x => Label(x.ToString(), select.transform, "Catmint")).ToArray());
 			Engine.Set(select, "FeatherToys", new[] { gv.BaitType.None, gv.BaitType.Normal_Feather_Toy, gv.BaitType.Great_Feather_Toy, gv.BaitType.Premium_Feather_Toy }
 				.Select(x => Label(x.ToString(), select.transform, "FeatherToy")).ToArray());
-		}
-
-		static GameObject Label(string name, Transform parent, string text) {
-			var label = Add<Text>(name, parent);
-			label.text = text;
-			return label.gameObject;
-		}
-
-		static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
-
-		static GameObject Child(string name, Transform parent, Vector3 position = default) {
-			var go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			go.transform.localPosition = position;
-			return go;
-		}
-
-		static T Add<T>(string name, Transform parent, Vector3 position) where T : Component {
-			return Child(name, parent, position).AddComponent<T>();
 		}
 	}
 }

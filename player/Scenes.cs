@@ -17,7 +17,7 @@ namespace Zalriro.Player {
 		public static readonly List<string> Order = new List<string> { "Caution", "Title", "Prologue", "PolicyAgreement", "NameEntry", "MainMenu", "GameMain", "GameResult" };
 		// The full-screen button that takes a click anywhere on the screen (`click X Y`).
 		public const string ScreenButton = "CatTapTrigger";
-		static readonly string[] Singletons = { "Prefabs/gv", "Prefabs/CommonUI", "Prefabs/NowLoading", "Prefabs/MessageBox", "Prefabs/MusicPlayer" };
+		internal static readonly string[] Singletons = { "Prefabs/gv", "Prefabs/CommonUI", "Prefabs/NowLoading", "Prefabs/MessageBox", "Prefabs/MusicPlayer" };
 
 		public static readonly Dictionary<string, Action> Table = new Dictionary<string, Action> {
 			["Caution"] = () => Add<Button>("CautionButton").onClick.AddListener(() => SceneCoordinator.Instance.next()),
@@ -43,13 +43,30 @@ namespace Zalriro.Player {
 			});
 		}
 
-		static void Loader() {
-			Add<UniqueObjectLoader>("UniqueObjectLoader").Objects = Singletons.Select(path => Resources.Load(path)).ToList();
+		// The scene's UniqueObjectLoader: the singletons' prefabs, and the scene's own ones.
+		internal static void Loader(params string[] more) {
+			Add<UniqueObjectLoader>("UniqueObjectLoader").Objects = Singletons.Concat(more).Select(path => Resources.Load(path)).ToList();
 		}
 
-		static T Add<T>(string name, Transform parent = null) where T : Component {
+		internal static GameObject Label(string name, Transform parent, string text = null, bool active = true) {
+			var label = Add<Text>(name, parent);
+			label.text = text ?? name;
+			label.gameObject.SetActive(active);
+			return label.gameObject;
+		}
+
+		internal static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
+
+		internal static GameObject Child(string name, Transform parent, Vector3 position = default, bool active = true) {
 			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
+			go.transform.SetParent(parent, false);
+			go.transform.localPosition = position;
+			go.SetActive(active);
+			return go;
+		}
+
+		internal static T Add<T>(string name, Transform parent = null, Vector3 position = default) where T : Component {
+			var go = parent == null ? new GameObject(name) : Child(name, parent, position);
 			return go.AddComponent<T>();
 		}
 	}

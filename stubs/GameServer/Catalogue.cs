@@ -1,4 +1,6 @@
 // Stand-in for the game server's master data (not available here): only ids that src/Resources/ holds.
+using System.Linq;
+
 namespace GameServer {
 	class StageData {
 		public string Id, RareCat;
@@ -43,6 +45,7 @@ namespace GameServer {
 		// The event's stage: released to each new player while the event runs, listed after the
 		// normal stages, limited to the event's end.
 		public static readonly StageData EventStage = new StageData { Id = "ST0010002", Cats = new[] { "CT0010001", "CT0010002" }, RareCat = "CT0010003", Songs = EventSongs };
+		public static readonly StageData[] AllStages = Stages.Append(EventStage).ToArray();
 
 		// Ranking rewards: zero-based rank bands.
 		public static readonly (int From, int To, RewardData Reward)[] EventRewards = {

@@ -323,7 +323,7 @@ namespace GameServer {
 
 		// One draw in three wins three of the stage's cats, given with the next upload that asks for them.
 		static JsonObject lotteryLuckyChance(Player p, JsonObject data) {
-			var stage = Stages.Append(EventStage).FirstOrDefault(x => x.Id == text(data, "StageId") && p.Stages.ContainsKey(x.Id)) ?? throw new Refused(ErrorCode.Invalid_Argument);
+			var stage = AllStages.FirstOrDefault(x => x.Id == text(data, "StageId") && p.Stages.ContainsKey(x.Id)) ?? throw new Refused(ErrorCode.Invalid_Argument);
 			var pool = stage.Cats.Append(stage.RareCat).ToArray();
 			var won = random.Next(3) == 0;
 			p.LuckyCats = won ? Enumerable.Range(0, 3).Select(_ => pool[random.Next(pool.Length)]).ToList() : new List<string>();
@@ -434,7 +434,7 @@ namespace GameServer {
 		}
 
 		static StageData playable(Player p, string stageId, string mission, int difficulty) {
-			var stage = Stages.Append(EventStage).FirstOrDefault(x => x.Id == stageId && p.Stages.ContainsKey(x.Id));
+			var stage = AllStages.FirstOrDefault(x => x.Id == stageId && p.Stages.ContainsKey(x.Id));
 			if (stage == null || !stage.Songs.Contains(mission) || difficulty < 0 || difficulty > p.MaxDifficulty[mission]) throw new Refused(ErrorCode.Invalid_Argument);
 			if (stage == EventStage && Now >= EventEnd) throw new Refused(ErrorCode.Event_Already_Finish);
 			return stage;
@@ -496,7 +496,7 @@ namespace GameServer {
 
 		static JsonArray stages(Player p) {
 			return array(p.Stages.Where(x => x.Key != EventStage.Id || Now < EventEnd).OrderBy(x => x.Key == EventStage.Id).Select(x => {
-				var stage = Stages.Append(EventStage).First(s => s.Id == x.Key);
+				var stage = AllStages.First(s => s.Id == x.Key);
 				return new JsonObject {
 					["Id"] = x.Key, ["Category"] = stage == EventStage ? 2 : 0, ["CurrentBeatGauge"] = x.Value.Gauge, ["MaxBeatGauge"] = GaugePerLevel * (long)x.Value.Level,
 					["BeatLevel"] = x.Value.Level, ["EncunterableCatIds"] = string.Join(",", stage.Cats), ["RareCatId"] = stage.RareCat, ["LimitDate"] = stage == EventStage ? date(EventEnd) : "",

@@ -16,13 +16,6 @@ namespace Zalriro.Tests {
 			Boot();
 		}
 
-		// Logs in, runs `prepare`, then names the player Mio and closes the main menu's first dialog.
-		static string ToMenu(Action prepare = null) {
-			Play("wait 1", "tap TouchScreenButton", "wait 1");
-			prepare?.Invoke();
-			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "tap OK", "wait 1", "screen");
-		}
-
 		// Enters the stand-in server's reward codes and receives the gifts, as the gift box does.
 		static void Receive(params string[] codes) {
 			foreach (string code in codes) gv.Instance.applyInputCode(Support.Await(WebAPI.completeRewardCode(code)));

@@ -36,6 +36,13 @@ namespace Zalriro.Tests {
 			return console.ToString();
 		}
 
+		// Logs in, runs `prepare`, then names the player Mio and closes the main menu's first dialog.
+		internal static string ToMenu(Action prepare = null) {
+			Play("wait 1", "tap TouchScreenButton", "wait 1");
+			prepare?.Invoke();
+			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "tap OK", "wait 1", "screen");
+		}
+
 		// From the title to the policy agreement of a new player, or to the main menu of a named one.
 		static string ToPrologueAndOn() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "screen", "tap NextButton", "wait 1", "screen"); }
 

@@ -21,12 +21,6 @@ namespace Zalriro.Tests {
 			Boot();
 		}
 
-		static string ToMenu(Action prepare = null) {
-			Play("wait 1", "tap TouchScreenButton", "wait 1");
-			prepare?.Invoke();
-			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "tap OK", "wait 1", "screen");
-		}
-
 		// A score uploaded (and applied to the event's state, as the result screen does) for the event's song, or for the first stage's.
 		static void Upload(int score, bool eventSong = true) {
 			var response = Support.Await(WebAPI.uploadMissionResult(eventSong ? "MC0010002" : "MC0010001", eventSong ? "ST0010002" : "ST0010001", score, 0, 0, 0, 0, 0, 0, 0, 0, 0, new string[0], new int[0], true, false));

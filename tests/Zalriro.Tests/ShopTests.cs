@@ -20,12 +20,6 @@ namespace Zalriro.Tests {
 			Boot();
 		}
 
-		static string ToMenu(Action prepare = null) {
-			Play("wait 1", "tap TouchScreenButton", "wait 1");
-			prepare?.Invoke();
-			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "tap OK", "wait 1", "screen");
-		}
-
 		static void Codes(params string[] codes) {
 			foreach (string code in codes) gv.Instance.applyInputCode(Support.Await(WebAPI.completeRewardCode(code)));
 		}
