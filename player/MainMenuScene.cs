@@ -97,9 +97,15 @@ namespace Zalriro.Player {
 				Engine.Set(popup, field, Enumerable.Range(1, Rarities).Select(i => Sprite("CatDetail/" + field + i)).ToArray());
 		}
 
-		// The level gauges' images and sprites, the event mark and the chosen baits' icons named after
-		// gv.BaitType (labels, so that the screen shows which are on).
+		// The difficulty buttons, each with its stamina label; the level gauges' images and sprites,
+		// the event mark and the chosen baits' icons named after gv.BaitType (labels, so that the
+		// screen shows which are on).
 		static void MusicSelect(MusicSelect select) {
+			foreach (var level in new[] { "Easy", "Normal", "Hard" }) {
+				var button = Add<Button>(level + "Button", select.transform);
+				Engine.Set(select, level + "Button", button);
+				Engine.Set(select, level + "NeedStamina", Add<Text>(level + "NeedStamina", button.transform));
+			}
 			foreach (var name in new[] { "EasyLevelGauge", "NormalLevelGauge", "HardLevelGauge" }) {
 				var gauge = Child(name, select.transform);
 				for (int i = 0; i < LevelImages; i++) Add<Image>(name + i, gauge.transform);

@@ -51,14 +51,15 @@ namespace Zalriro.Player {
 			case "type":
 				string[] field = rest.Split(' ', 2);
 				var input = Find<InputField>(field[0]);
-				if (input == null) said = "no input field " + field[0];
+				if (input == null || !Touchable(input)) said = "no input field " + field[0];
 				else input.text = field.Length > 1 ? field[1] : "";
 				break;
 			case "key": Input.Press(Enum.Parse<KeyCode>(rest, true)); break;
 			case "click":
 				float[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
 				Input.mousePosition = new Vector3(xy[0], xy[1], 0f);
-				Find<Button>(Scenes.ScreenButton)?.OnPointerClick(new PointerEventData(EventSystem.current));
+				Button screen = Find<Button>(Scenes.ScreenButton);
+				if (screen != null && Touchable(screen)) screen.OnPointerClick(new PointerEventData(EventSystem.current));
 				break;
 			case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
 			case "pause": Engine.Pause(true); break;
@@ -73,7 +74,7 @@ namespace Zalriro.Player {
 
 		static string Tap(string name) {
 			var target = Object.FindObjectsOfType(typeof(Selectable)).Cast<Selectable>()
-				.Where(s => s is IPointerClickHandler && (s.name == name || s.GetComponentsInChildren<Text>().Any(t => t.text == name)))
+				.Where(s => s is IPointerClickHandler && Touchable(s) && (s.name == name || s.GetComponentsInChildren<Text>().Any(t => t.text == name)))
 				.OrderBy(s => InDialog(s) ? 0 : 1).FirstOrDefault();
 			if (target != null) ((IPointerClickHandler)target).OnPointerClick(new PointerEventData(EventSystem.current));
 			else if (GUI.Drawn.Contains(name)) GUI.Pressed = name;
@@ -84,6 +85,7 @@ namespace Zalriro.Player {
 		static string Pointer<T>(string name, Action<T, PointerEventData> send) {
 			GameObject go = GameObject.Find(name);
 			if (go == null) return "no object " + name;
+			if (!Touchable(go.transform)) return "nothing to tap named " + name;
 			foreach (T handler in go.GetComponents<T>()) send(handler, new PointerEventData(EventSystem.current));
 			return null;
 		}
@@ -94,17 +96,27 @@ namespace Zalriro.Player {
 
 		static bool InDialog(Component c) { return c.GetComponentInParent<MessageBox>() != null; }
 
+		static bool Sized(Component c) { Vector3 scale = c.transform.lossyScale; return scale.x != 0f && scale.y != 0f; }
+
+		// As in Unity, a touch lands only on what has a size and, while CommonUI's click guard covers
+		// the screen, on what is drawn above it: the dialog and the tutorial's overlay.
+		static bool Touchable(Component c) {
+			Transform guard = UniqueComponent<CommonUI>.Instance?.transform.Find("ClickGuard");
+			bool covered = guard != null && guard.gameObject.activeInHierarchy;
+			return Sized(c) && (!covered || InDialog(c) || c.GetComponentInParent<TutorialObjects>() != null);
+		}
+
 		static string Line(string text) { return text.Replace("\n", " / "); }
 
-		// The active scene's texts, inputs and tappable buttons, the debug menu's GUI buttons, the
-		// loading overlay and an open dialog.
+		// The active scene's texts and inputs that have a size, its buttons that a tap reaches, the
+		// debug menu's GUI buttons, the loading overlay and an open dialog.
 		public static string Screen() {
 			var s = new StringBuilder("scene " + (SceneManager.GetActiveScene().name ?? "(boot)"));
-			foreach (Text t in Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => !InDialog(t)))
+			foreach (Text t in Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => !InDialog(t) && Sized(t)))
 				s.Append("\ntext " + t.name + ": " + Line(t.text));
-			foreach (InputField f in Object.FindObjectsOfType(typeof(InputField)))
+			foreach (InputField f in Object.FindObjectsOfType(typeof(InputField)).Cast<InputField>().Where(Sized))
 				s.Append("\ninput " + f.name + ": " + f.text);
-			foreach (Selectable b in Object.FindObjectsOfType(typeof(Selectable)).Cast<Selectable>().Where(b => b is IPointerClickHandler && b.IsInteractable() && !InDialog(b)))
+			foreach (Selectable b in Object.FindObjectsOfType(typeof(Selectable)).Cast<Selectable>().Where(b => b is IPointerClickHandler && b.IsInteractable() && !InDialog(b) && Touchable(b)))
 				s.Append("\nbutton " + b.name + (b is Toggle toggle ? (toggle.isOn ? " (on)" : " (off)") : ""));
 			foreach (string label in GUI.Drawn) s.Append("\ngui " + label);
 			if (UniqueComponent<NowLoading>.Instance?.isActiveAndEnabled == true) s.Append("\nloading");

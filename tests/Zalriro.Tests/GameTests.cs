@@ -49,6 +49,7 @@ namespace Zalriro.Tests {
 			Until(() => Scene == "MainMenu");
 			Engine.Run(1.5f);
 			if (UniqueComponent<MessageBox>.Instance.isActiveAndEnabled) Program.Do("tap OK");
+			Engine.Run(1f);
 		}
 
 		// Waits for the dialog, lets it settle and taps its button; returns its caption.
@@ -201,6 +202,7 @@ namespace Zalriro.Tests {
 				PlayAll(Easy);
 				Until(() => Scene == "GameResult");
 				Until(() => GameObject.Find("LuckyChanceWindow") != null || GameObject.Find("RankSS") != null);
+				Engine.Run(0.5f);
 				if (GameObject.Find("LuckyChanceWindow") != null) Program.Do("tap PlayLuckyChance");
 				Until(() => GameObject.Find("RankSS") != null);
 				Assert.Equal(("29", "0"), (Text("Sugosugi"), Text("Cppai")));

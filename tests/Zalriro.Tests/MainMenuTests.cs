@@ -91,9 +91,9 @@ namespace Zalriro.Tests {
 		public void MusicSelectShowsTheSongAndKeepsTheBaitsWhileTheyLast() {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu();
-				Assert.Contains("text MusicName: ねこのマーチ\ntext ArtistName: Zalriro\ntext Stamina: x20\ntext UserName: Mio\ntext EasyNeedStamina: x 5\n",
+				Assert.Matches("text EasyNeedStamina: x 5\n(.*\n)*text MusicName: ねこのマーチ\ntext ArtistName: Zalriro\ntext Stamina: x20\ntext UserName: Mio\n",
 					Play("tap MusicSelectButton", "wait 1", "tap NextButton", "tap PrevButton", "screen"));
-				Assert.Contains("button Top10Button", Play("tap RankingButton", "wait 1", "screen"));
+				Assert.Contains("dialog エラー: ランキングが登録されていません [OK]", Play("tap RankingButton", "wait 1", "screen"));
 				Assert.Contains("button Food1Button", Play("tap OK", "wait 1", "tap BackButton", "tap ToShopButton", "screen"));
 				Play("tap BackButton");
 				Upload(0);

@@ -77,7 +77,7 @@ namespace Zalriro.Tests {
 		public void ACatalogueCodeGivesItsGiftOnceAndAnEmptyFieldIsRefused() {
 			using (new Server("--tutorial-step", "0")) {
 				Assert.Contains("dialog エラー: 無効なコードです [OK]", Menu("tap OptionsButton", "tap InputCode", "wait 1", "tap SendCodeButton", "wait 1", "screen"));
-				Assert.Contains("input CodeField: ここにコードを入れてね\nbutton SendCodeButton\nbutton BackButton\nbutton CatFoodButton\ndialog コードにゅうりょく: コード入力かんりょう / ギフトをチェックしてね [OK]",
+				Assert.Contains("input CodeField: ここにコードを入れてね\ndialog コードにゅうりょく: コード入力かんりょう / ギフトをチェックしてね [OK]",
 					Play("tap OK", "wait 1", "type CodeField nekobeat", "tap SendCodeButton", "wait 1", "screen"));
 				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "シリアルコード" && x.Name == "きゃっとふ〜ど" && x.Count == 5);
 				Assert.Contains("dialog エラー: 既に使用されているシリアルコードです [OK]", Play("tap OK", "wait 1", "type CodeField NEKOBEAT", "tap SendCodeButton", "wait 1", "screen"));

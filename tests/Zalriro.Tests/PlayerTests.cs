@@ -126,6 +126,25 @@ namespace Zalriro.Tests {
 			}
 		}
 
+		// A touch lands only on what is drawn on top and has a size: not behind the update dialog's
+		// click guard, nor on the lucky-chance window once it is scaled shut.
+		[Fact]
+		public void ATapLandsNeitherBehindADialogNorOnAWindowScaledToNothing() {
+			using (new Server("--tutorial-step", "0", "--supported", "9.9")) {
+				string title = Play("wait 1", "screen", "tap TouchScreenButton", "wait 1", "screen");
+				Assert.DoesNotContain("button TouchScreenButton", title);
+				Assert.Contains("nothing to tap named TouchScreenButton", title);
+				Assert.True(string.IsNullOrEmpty(UniqueComponent<gv>.Instance.SessionId));
+				GameTests.Enter("lucky");
+				GameTests.Until(() => GameObject.Find("LuckyChanceWindow") != null);
+				Engine.Run(0.5f);
+				int uploads = 0;
+				UniqueComponent<NowLoading>.Instance.OnEnableAsObservable().Subscribe(_ => uploads++);
+				for (int i = 0; i < 5; i++) Play("tap BackButtonLuckyChance", "wait 1");
+				Assert.Equal(1, uploads);
+			}
+		}
+
 		[Fact]
 		public void Nex8EndsAndStartsItsSessionWithTheApp() {
 			Assert.Equal("\nNex8: session end\n\nNex8: session start\n\n", Play("wait 1", "pause", "resume"));

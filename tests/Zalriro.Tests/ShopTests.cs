@@ -45,8 +45,7 @@ namespace Zalriro.Tests {
 		public void TheFoodShopFailsUnpaidAndAddsTheFoodThatAPaidPurchaseBrings() {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu();
-				Assert.Contains("text CatFood: 5個\ntext LimitCatFood: 0個\nbutton FoodFreeButton\nbutton Food1Button\nbutton Food2Button\nbutton Food3Button\n"
-					+ "button Food4Button\nbutton Food5Button\nbutton Food6Button\nbutton BackButton\nbutton CatFoodButton\ndialog エラー: 購入に失敗しました。 [OK]",
+				Assert.Contains("text CatFood: 5個\ntext LimitCatFood: 0個\ndialog エラー: 購入に失敗しました。 [OK]",
 					Play("tap CatFoodButton", "tap Food1Button", "wait 0.1", "screen"));
 				StandInStore.PayNext = true;
 				string paid = Play("tap OK", "wait 1", "tap Food2Button", "wait 0.1", "screen");
@@ -95,20 +94,20 @@ namespace Zalriro.Tests {
 				Assert.Equal(2, Count(box, "button Receive"));
 				string one = Play("tap Receive", "tap Yes", "wait 1", "screen");
 				Assert.Contains("dialog ギフトうけとり: ギフトをうけとったよ。", one);
-				Assert.Equal(1, Count(one, "button Receive"));
+				Assert.Equal(1, Count(Play("tap OK", "wait 1", "screen"), "button Receive"));
 				Assert.Equal(1, gv.Instance.UserCats["CT0010001"]);
 				// A gift that comes while the box is closed shows when it opens, and a second login does not double the list.
-				Play("tap OK", "wait 1", "tap BackButton");
+				Play("tap BackButton");
 				Codes("EVENTFOOD");
 				Assert.Equal(2, Count(Play("tap GiftButton", "wait 1", "screen"), "button Receive"));
 				SceneCoordinator.Instance.toTitleMenu();
 				Assert.Equal(2, Count(Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 2", "tap GiftButton", "wait 1", "screen"), "button Receive"));
 				string all = Play("tap AllReceive", "tap Yes", "wait 1", "screen");
 				Assert.Contains("text CatFood: 10個\ntext LimitCatFood: 3個\n", all);
-				Assert.Equal(0, Count(all, "button (Receive|AllReceive)"));
+				Assert.Equal(0, Count(Play("tap OK", "wait 1", "screen"), "button (Receive|AllReceive)"));
 				gv.Instance.drawGacha(Support.Await(WebAPI.drawGacha(2)));
 				new HttpClient().Send(new HttpRequestMessage(HttpMethod.Post, GameConfig.Game_Server_Url.Replace("/api", "/clock?days=31")) { Content = new StringContent("") }).Dispose();
-				string expired = Play("tap OK", "wait 1", "tap BackButton", "tap GiftButton", "wait 1", "tap AllReceive", "tap Yes", "wait 1", "screen");
+				string expired = Play("tap BackButton", "tap GiftButton", "wait 1", "tap AllReceive", "tap Yes", "wait 1", "screen");
 				Assert.Contains("text CatFood: 10個", expired);
 				Assert.Contains("dialog ギフトうけとり: 期限切れのギフトがうけとれなかったよ。", expired);
 			}
