@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine's Debug, Logger, Application, Screen, SystemInfo and PlayerPrefs (Unity engine, not available here).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -74,15 +76,37 @@ namespace UnityEngine {
 		public static bool supportsVibration { get { return false; } }
 	}
 
+	// One set per device (SystemInfo.deviceUniqueIdentifier), kept in a file of the temp folder named by the
+	// device id: read when the device is first seen (again after Engine.Reset) and written on each change.
 	public static class PlayerPrefs {
-		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		internal static string device;
+		static Dictionary<string, object> prefs;
 
-		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
-		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { return prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+		static string FilePath { get { return Path.Combine(Path.GetTempPath(), "Zalriro.PlayerPrefs", Uri.EscapeDataString(device) + ".json"); } }
+
+		static Dictionary<string, object> Prefs {
+			get {
+				if (device == SystemInfo.deviceUniqueIdentifier) return prefs;
+				device = SystemInfo.deviceUniqueIdentifier;
+				prefs = new Dictionary<string, object>();
+				if (File.Exists(FilePath))
+					foreach (var p in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)))
+						prefs[p.Key] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetInt32() : p.Value.GetString();
+				return prefs;
+			}
+		}
+
+		static void Save() {
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs));
+		}
+
+		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
+		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
+		public static void DeleteAll() { Prefs.Clear(); Save(); }
+		public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
+		public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
+		public static int GetInt(string key, int defaultValue = 0) { return Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 	}
 }

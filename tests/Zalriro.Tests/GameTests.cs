@@ -19,7 +19,7 @@ namespace Zalriro.Tests {
 		// A player of this device, logged in, starting the song at the difficulty.
 		internal static int Enter(string device, MusicScore.Difficulity difficulty = MusicScore.Difficulity.Easy) {
 			Engine.Reset();
-			SystemInfo.deviceUniqueIdentifier = device;
+			Support.NewDevice(device);
 			Engine.BuildScenes = Scenes.Order;
 			Engine.SceneLoader = name => Scenes.Table[name]();
 			Engine.Build(() => PrefabFactory.unique("Prefabs/gv"));

@@ -13,6 +13,7 @@ namespace Zalriro.Tests {
 		public MainMenuTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
+			Support.NewDevice("main-menu");
 			Boot();
 		}
 

@@ -16,7 +16,7 @@ namespace Zalriro.Tests {
 		// A new player of the device from the title to the main menu, named Mio; `prepare` runs once
 		// logged in. Returns the main menu's screen with its first dialog.
 		static string ToMenu(string device = "options", Action prepare = null) {
-			SystemInfo.deviceUniqueIdentifier = device;
+			Support.NewDevice(device);
 			Boot();
 			Play("wait 1", "tap TouchScreenButton", "wait 1");
 			prepare?.Invoke();
@@ -88,12 +88,13 @@ namespace Zalriro.Tests {
 		public void TheLineInviteSendsTheCodeAndTheInviterSeesItsRewardAtTheNextLogin() {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu("inviter");
+				string inviter = SystemInfo.deviceUniqueIdentifier;
 				string line = Uri.UnescapeDataString(Play("tap OK", "wait 1", "tap OptionsButton", "tap LINEInviteButton", "wait 1", "tap LINEInviteButton"));
 				Assert.Contains("OpenURL: http://line.me/R/msg/text/?招待コード：\nINV000001\n\niOSをお使いの方はこちら↓\n" + GameConfig.Invite_Url_IOS
 					+ "\n\nAndroid端末をお使いの方はこちら↓\n" + GameConfig.Invite_Url_Android + "\n", line);
 				ToMenu("invitee");
 				Assert.Contains("dialog コードにゅうりょく", Play("tap OK", "wait 1", "tap OptionsButton", "tap InputCode", "wait 1", "type CodeField INV000001", "tap SendCodeButton", "wait 1", "screen"));
-				SystemInfo.deviceUniqueIdentifier = "inviter";
+				SystemInfo.deviceUniqueIdentifier = inviter;
 				Boot();
 				Launch();
 				Assert.True(GameObject.Find("InviteReward").activeInHierarchy);

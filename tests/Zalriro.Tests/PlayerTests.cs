@@ -13,7 +13,7 @@ namespace Zalriro.Tests {
 		public PlayerTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			SystemInfo.deviceUniqueIdentifier = "player-test";
+			Support.NewDevice("player-test");
 			Boot();
 		}
 
@@ -56,13 +56,16 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
-		public void DebugMenuClearsPlayerPrefsAndStarts() {
+		public void PlayerPrefsLastToTheNextStartUntilTheDebugMenuClearsThem() {
 			Debug.isDebugBuild = true;
 			PlayerPrefs.SetInt("kept", 1);
+			Boot();
+			Assert.Equal(1, PlayerPrefs.GetInt("kept"));
 			Assert.Contains("gui PlayerPrefsクリア\ngui 起動", Play("wait 1", "screen"));
 			Play("tap PlayerPrefsクリア");
+			Boot();
 			Assert.False(PlayerPrefs.HasKey("kept"));
-			Assert.Contains("scene Caution", Play("tap 起動", "wait 1", "screen"));
+			Assert.Contains("scene Caution", Play("wait 1", "tap 起動", "wait 1", "screen"));
 		}
 
 		[Fact]

@@ -17,7 +17,7 @@ namespace Zalriro.Tests {
 		public RankingTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			SystemInfo.deviceUniqueIdentifier = "ranking-test";
+			Support.NewDevice("ranking-test");
 			Boot();
 		}
 

@@ -16,7 +16,7 @@ namespace Zalriro.Tests {
 		public ShopTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			SystemInfo.deviceUniqueIdentifier = "shop-test";
+			Support.NewDevice("shop-test");
 			Boot();
 		}
 

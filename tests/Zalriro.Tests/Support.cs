@@ -62,6 +62,10 @@ namespace Zalriro.Tests {
 	}
 
 	public static class Support {
+		// Sets a device id of its own to this call, named after `name`: its PlayerPrefs start empty, whatever
+		// an earlier test or run left in other devices' files.
+		public static void NewDevice(string name) { SystemInfo.deviceUniqueIdentifier = name + "-" + Guid.NewGuid().ToString("N"); }
+
 		public static int FreePort() {
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
