@@ -1,6 +1,7 @@
 // Stand-in for SpriteStudio's player (Script_SpriteStudio_Root, Library_SpriteStudio.Utility.Parts;
 // not available here): keeps the names of its animations and the one playing; nothing is drawn.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class Script_SpriteStudio_Root : MonoBehaviour {
@@ -22,7 +23,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour {
 namespace Library_SpriteStudio.Utility {
 	public static class Parts {
 		public static Script_SpriteStudio_Root RootGetChild(GameObject gameObject) {
-			return gameObject.GetComponentInChildren<Script_SpriteStudio_Root>();
+			return gameObject.GetComponentsInChildren<Script_SpriteStudio_Root>(true).FirstOrDefault();
 		}
 	}
 }
