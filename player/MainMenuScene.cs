@@ -77,7 +77,8 @@ namespace Zalriro.Player {
 			return node;
 		}
 
-		// The cats come in at a spawn point off the screen's sides and walk between the wait points.
+		// The cats come in at a spawn point off the screen's sides and walk between the wait points; they
+		// live outside the main menu, so that they go on while another menu hides it.
 		static MenuCatController MenuCats(Transform parent) {
 			var cats = Add<MenuCatController>("MenuCatControllerScript", parent);
 			var waits = Child("CatWaitPointParent", cats.transform);
@@ -89,6 +90,7 @@ namespace Zalriro.Player {
 				Engine.Set(Add<CatWaitPosition>("CatSpawnPoint" + (x < 0 ? 0 : 1), spawns.transform, new Vector3(x, -2f)), "NextPositions", points.Select(p => p.gameObject).ToArray());
 			Engine.Set(cats, "CatWaitPointParent", waits);
 			Engine.Set(cats, "CatSpawnParent", spawns);
+			Engine.Set(cats, "CatParent", new GameObject("CatParent"));
 			return cats;
 		}
 
