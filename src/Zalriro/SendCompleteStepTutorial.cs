@@ -24,7 +24,6 @@ namespace Zalriro
 
             yield return WebAPI.updateTutorialStep()
                 .StartAsCoroutine(
-                    _ => { },
                     error =>
                         {
                             isError = true;

@@ -169,6 +169,10 @@ namespace UniRx {
 			return StartAsCoroutine(source, _ => {}, null, cancel);
 		}
 
+		public static Coroutine StartAsCoroutine<T>(this IObservable<T> source, Action<Exception> onError, CancellationToken cancel = default(CancellationToken)) {
+			return StartAsCoroutine(source, _ => {}, onError, cancel);
+		}
+
 		public static Coroutine StartAsCoroutine<T>(this IObservable<T> source, Action<T> onResult, Action<Exception> onError, CancellationToken cancel = default(CancellationToken)) {
 			return CoroutineHost.Run(Await(source, onResult, onError ?? (ex => ExceptionDispatchInfo.Capture(ex).Throw()), cancel));
 		}
