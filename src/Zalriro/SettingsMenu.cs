@@ -85,10 +85,8 @@ namespace Zalriro
             if (result.Count() < 1) return;
 
             float[] referenceValues = new[] { 0, 2, 4, 6, 8f };
-            // Tap times are playback positions, never below zero, so zeroMinusCount stays 0 and
-            // the sign is always positive.
-            int zeroMinusCount = result.Where(x => x < 0).Count();
-            int zeroPlusCount = result.Where(x => x > 0).Count();
+            int zeroMinusCount = result.Where(x => x < referenceValues.OrderBy(y => Mathf.Abs(x - y)).First()).Count();
+            int zeroPlusCount = result.Where(x => x > referenceValues.OrderBy(y => Mathf.Abs(x - y)).First()).Count();
             // Each tap's distance to the nearest of the marks at 0, 2, 4, 6 and 8 s is averaged;
             // taps at 2.05 and 3.95 give 0.05.
             var time = result.Select(x =>

@@ -47,8 +47,10 @@ namespace Zalriro.Tests {
 				Play("tap CalibrationTestButton", "wait 2", "key Z", "wait 2", "key Z");
 				Assert.True(GameObject.Find("CalibrationTestBGM").GetComponent<AudioSource>().isPlaying);
 				Assert.Contains("text CalibrationText: 8\n", Play("wait 2", "key Z", "wait 5", "screen"));
+				// Presses about 0.13 s before the marks at 2 and 4 s give a negative offset.
+				Assert.Contains("text CalibrationText: -13\n", Play("tap CalibrationTestButton", "wait 1.8", "key Z", "wait 2", "key Z", "wait 7", "screen"));
 				// Back to 0: GameSettings keeps the offset in a static for the songs of other tests.
-				Play(Enumerable.Repeat("tap CalibrationLeftButton", 8).ToArray());
+				Play(Enumerable.Repeat("tap CalibrationRightButton", 13).ToArray());
 			}
 		}
 
