@@ -708,9 +708,7 @@ namespace Zalriro
 
 				if(note.NoteType == MusicNote.NoteType.Barrage)
 				{
-					// Only Waiting passes the filter, so isWaiting is always true and the else
-					// branch never runs.
-					note.onUpdateCurrentStateAsObservable().Where(x => x == KeyNode.State.Waiting).Select(x => x == KeyNode.State.Waiting).Subscribe(isWaiting =>
+					note.onUpdateCurrentStateAsObservable().Where(x => x == KeyNode.State.Waiting || KeyNode.isCompleted(x)).Select(x => x == KeyNode.State.Waiting).Subscribe(isWaiting =>
 					{
 						BarragePad.SetActive(isWaiting);
 

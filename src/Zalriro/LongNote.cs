@@ -98,11 +98,12 @@ namespace Zalriro
         public override IObservable<float> onJudgeAsObservable()
         {
             return onUpdateCurrentStateAsObservable().Where(x => {
-                return x == State.Waiting || x == State.Complete;
+                return x == State.Waiting || isCompleted(x);
             }).Select(x => {
                 // Waiting gives the press offset from the head time. Complete gives the release
                 // offset from the tail time, which is JustTime plus PressTermTime.
-                return x == State.Waiting ? PressTime - JustTime : ReleaseTime - (JustTime + PressTermTime);
+                // Missed gives the press offset too, -JustTime when never pressed, as NormalNote.
+                return x != State.Complete ? PressTime - JustTime : ReleaseTime - (JustTime + PressTermTime);
             });
         }
 

@@ -74,8 +74,8 @@ namespace Zalriro.Tests {
 		internal static void Hit(int lane, float time, float hold = 0) { Hit(new[] { lane }, time, hold); }
 
 		// Every note of the chart hit at its time; a long note held to its end, a barrage tapped its count.
-		static void PlayAll(MusicScore score) {
-			var events = score.Note.SelectMany(n => n.Type != MusicNote.NoteType.Barrage ? Press(n.Notes, n.Time, Math.Max(n.PressTime, 0.05f))
+		static void PlayAll(IEnumerable<MusicNote> notes) {
+			var events = notes.SelectMany(n => n.Type != MusicNote.NoteType.Barrage ? Press(n.Notes, n.Time, Math.Max(n.PressTime, 0.05f))
 				: Enumerable.Range(0, n.Count).SelectMany(i => Press(n.Notes, n.Time + 0.1f * i, 0.05f)));
 			foreach (var (time, command) in events.OrderBy(e => e.Item1)) {
 				At(time);
@@ -155,6 +155,17 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
+		public void AnUnpressedLongNoteIsAMissAndThePadGoesWithTheBarrage() {
+			using (new Server("--tutorial-step", "0")) {
+				Enter("unpressed");
+				PlayAll(Easy.Note.Where(n => n.Time != 7.0f));
+				Assert.Equal((21, 21), (Data.Combo, Data.MaxCombo));
+				Assert.Equal("no object BarragePad", Program.Do("down BarragePad"));
+				Assert.Equal(GameModel.InformationType.None, UniqueComponent<GameModel>.Instance.Information);
+			}
+		}
+
+		[Fact]
 		public void CatsJoinAsTheGaugeFillsAndLeaveAtTheEnd() {
 			using (new Server("--tutorial-step", "0")) {
 				Enter("cats");
@@ -199,7 +210,7 @@ namespace Zalriro.Tests {
 		public void AFullPlayUploadsItsCountsAndShowsTheServersRank() {
 			using (new Server("--tutorial-step", "0")) {
 				Enter("result");
-				PlayAll(Easy);
+				PlayAll(Easy.Note);
 				Until(() => Scene == "GameResult");
 				Until(() => GameObject.Find("LuckyChanceWindow") != null || GameObject.Find("RankSS") != null);
 				Engine.Run(0.5f);
