@@ -225,7 +225,7 @@ namespace Zalriro {
 		/// 開催中のランキングイベントの情報
 		/// </summary>
 		/// <value>The ranking event result.</value>
-		public LoginResponse.RankingEventResultParam RankingEventResult{get;private set;}
+		public LoginResponse.RankingEventResultParam RankingEventResult{get;set;}
 
 		/// <summary>
 		/// プレイヤー自身のデータ
