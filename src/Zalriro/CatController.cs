@@ -275,6 +275,7 @@ namespace Zalriro
         public void initializeCat(GameObject point, IWaitPointProvider wpp, IClimaxRateProvider crp, IPauseProvider pp)
         {
             Leaving = false;
+            IsMoveCompleted = false;
             MoveSpeed = 0;
             WaitTime = 0;
             // Resetting to None makes the next changeNextState start with Run.
@@ -377,6 +378,8 @@ namespace Zalriro
             {
                 Alarm.timer(WaitTime)
                     .Where(x => !Leaving && gameObject.activeInHierarchy)
+                    // Ends when the state changes, so a timer left from before a leave cannot act.
+                    .TakeUntil(CurrentState.Skip(1))
                     .Subscribe(x =>
                     {
                         changeNextState();

@@ -160,9 +160,9 @@ namespace Zalriro
 						var catController = CatPool.findEnabled(x => {return x.TypeId == catIds.ElementAt(i);});
 						var catSpawnPoint = CatSpawnPoints[UnityEngine.Random.Range(0, CatSpawnPoints.Count)];
 						catController.transform.position = catSpawnPoint.transform.position;
-						catController.gameObject.SetActive(true);
 						catController.initializeCat(catSpawnPoint, this, this, this);
 						catController.disableRhythm();
+						catController.gameObject.SetActive(true);
 					}
 				})
 				.AddTo(this);

@@ -103,7 +103,7 @@ namespace Zalriro.Helper
 		/// </summary>
 		public void add(int diff)
 		{
-			this.set(this.SelectStageIndex.Value + diff);
+			this.setCore(this.SelectStageIndex.Value + diff, diff == 0);
 		}
 
 		/// <summary>
