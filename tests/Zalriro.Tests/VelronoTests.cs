@@ -10,6 +10,7 @@ using MiniJSON;
 using UniRx;
 using UnityEngine;
 using Velrono;
+using Velrono.Extensions;
 using Velrono.Unity;
 using Velrono.Unity.Cryptography;
 using Velrono.Unity.Extensions;
@@ -56,6 +57,13 @@ namespace Zalriro.Tests {
 			var refused = Assert.ThrowsAny<VelronoException>(() => new SuccessResponse(fetch("{\"Param\":" + Answer.Replace("{0}", ((int)ErrorCode.Not_Found_Serial_Code).ToString()) + "}")));
 			Assert.Equal(ErrorCode.Not_Found_Serial_Code, refused.Code);
 			Assert.Throws<InternalServerErrorException>(() => new SuccessResponse(fetch("{\"Param\":null}")));
+		}
+
+		[Fact]
+		public void ToFloatReadsAJsonRealAndTripleDesInCbcDecryptsItsOwnOutput() {
+			Assert.Equal(1.5f, ((Dictionary<string, object>)Json.Deserialize("{\"Rate\":1.5}")).ToFloat("Rate"));
+			var des = new TripleDesCryptoObject(new CryptoObjectConstants { KeySize = 192, Padding = PaddingMode.PKCS7, Mode = CipherMode.CBC, EncKey = "0123456789abcdefghijklmn", DecKey = "0123456789abcdefghijklmn" });
+			Assert.Equal(Answer, des.decrypto(des.encrypto(Answer)));
 		}
 
 		class Listener : HttpClient.IEventListener {

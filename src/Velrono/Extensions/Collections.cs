@@ -88,7 +88,7 @@ namespace Velrono.Extensions
     
         public static float ToFloat(this Dictionary<string, object> self, string key)
         {
-            return (float)self[key];
+            return System.Convert.ToSingle(self[key]);
         }
     
         public static bool ToBool(this Dictionary<string, object> self, string key)
@@ -176,7 +176,7 @@ namespace Velrono.Extensions
 
         public static float ToFloat(this Hashtable self, string key)
         {
-            return (float)self[key];
+            return System.Convert.ToSingle(self[key]);
         }
 
         public static bool ToBool(this Hashtable self, string key)

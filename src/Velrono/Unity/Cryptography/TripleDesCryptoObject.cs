@@ -13,6 +13,7 @@ namespace Velrono.Unity.Cryptography {
             client.KeySize = keySize;
             client.Padding = padding;
             client.Key = key.ToBytes ();
+            client.IV = new byte[8];
             client.Mode = mode;
 
             return client;
