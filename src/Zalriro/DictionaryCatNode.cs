@@ -4,20 +4,24 @@ using Velrono.Unity;
 using Velrono.Unity.Utils;
 using UniRx;
 
-namespace Zalriro {
+namespace Zalriro
+{
 	/// <summary>
 	/// One cat of the stage's cat list: its name and picture, drawn black with the lock icon
 	/// while the player has not met it yet.
 	/// </summary>
-	public class DictionaryCatNode : MyMonoBehaviour {
+	public class DictionaryCatNode : MyMonoBehaviour
+	{
 		[SerializeField] private Text Name = null;
 		[SerializeField] private Image Cat = null;
 		[SerializeField] private GameObject Lock = null;
 
-		public void initializeForStageSelect(string catId) {
+		public void initializeForStageSelect(string catId)
+		{
 			bool isOwned = UniqueComponent<gv>.Instance.UserCats.ContainsKey(catId);
 
-			CatInfoLoader.load(catId).Subscribe(info => {
+			CatInfoLoader.load(catId).Subscribe(info =>
+			{
 				Name.text = info.Name;
 				Cat.sprite = info.Cat;
 				Cat.color = isOwned ? Color.white : Color.black;
@@ -29,7 +33,8 @@ namespace Zalriro {
 		/// <summary>
 		/// A slot with no cat behind it: a "?" in place of the name, no picture.
 		/// </summary>
-		public void initializeSecret() {
+		public void initializeSecret()
+		{
 			Name.text = "?";
 			Cat.gameObject.SetActive(false);
 			Lock.SetActive(false);

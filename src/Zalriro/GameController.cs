@@ -636,7 +636,8 @@ namespace Zalriro
 			// Goes to the result screen once, after all notes have spawned, the barrage note is
 			// back in the pool and every appeared cat has been removed again. First() makes sure
 			// this runs only once.
-			Observable.EveryUpdate().Where(_ => KeyNodePool.find( x => x.NoteType == MusicNote.NoteType.Barrage && x.gameObject.activeSelf ) == null).Where(_ => MusicCompleted).Where(_ => CatCount.Value <= 0).First().Subscribe( _ =>
+			Observable.EveryUpdate().Where(_ => KeyNodePool.find( x => x.NoteType == MusicNote.NoteType.Barrage && x.gameObject.activeSelf ) == null)
+				.Where(_ => MusicCompleted).Where(_ => CatCount.Value <= 0).First().Subscribe( _ =>
 			{
 				Alarm.timer(2f).Subscribe( x =>
 				{

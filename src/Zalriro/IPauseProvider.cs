@@ -1,8 +1,10 @@
-namespace Zalriro {
+namespace Zalriro
+{
 	/// <summary>
 	/// Tells a cat whether its scene is paused.
 	/// </summary>
-	public interface IPauseProvider {
+	public interface IPauseProvider
+	{
 		bool isPause();
 	}
 }

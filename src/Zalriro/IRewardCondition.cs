@@ -1,8 +1,10 @@
-namespace Zalriro {
+namespace Zalriro
+{
 	/// <summary>
 	/// The condition under which an event reward is given.
 	/// </summary>
-	public interface IRewardCondition {
+	public interface IRewardCondition
+	{
 		string getMessage();
 
 		bool isAchievement(int value);

@@ -1,10 +1,12 @@
 using UnityEngine;
 
-namespace Zalriro {
+namespace Zalriro
+{
 	/// <summary>
 	/// Hands a cat the point it walks to and waits at.
 	/// </summary>
-	public interface IWaitPointProvider {
+	public interface IWaitPointProvider
+	{
 		GameObject getWaitPoint();
 	}
 }

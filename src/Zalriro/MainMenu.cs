@@ -421,7 +421,8 @@ namespace Zalriro
             IObservable<Unit> rankingResult = Observable.ReturnUnit();
             if(UniqueComponent<gv>.Instance.RankingEventResult != null && UniqueComponent<gv>.Instance.RankingEventResult.Rank > Ranking_Not_Play)
             {
-                rankingResult = UniqueComponent<MessageBox>.Instance.ConfirmAsObservable("イベントランキング報酬", string.Format("第{0}位にランクインしました。", UniqueComponent<gv>.Instance.RankingEventResult.Rank + 1));
+                rankingResult = UniqueComponent<MessageBox>.Instance.ConfirmAsObservable("イベントランキング報酬",
+                    string.Format("第{0}位にランクインしました。", UniqueComponent<gv>.Instance.RankingEventResult.Rank + 1));
                 UniqueComponent<gv>.Instance.RankingEventResult = null;
             }
 

@@ -69,7 +69,8 @@ namespace Zalriro
                 UniqueComponent<gv>.Instance.deleteUrlScheme();
             }
 
-            result = RMCManager.getInstance().rmc_app_init(GameConfig.Round1_Server_Url, GameConfig.Rmc_AppId, GameConfig.Version.ToString(), GameConfig.URL_Scheme_Name + "://");
+            result = RMCManager.getInstance().rmc_app_init(GameConfig.Round1_Server_Url, GameConfig.Rmc_AppId, GameConfig.Version.ToString(),
+                GameConfig.URL_Scheme_Name + "://");
             buf = RMCManager.getInstance().rmc_get_message();
             // Only a result of 10 from the init call marks participation.
             UniqueComponent<gv>.Instance.IsParticipateRmc = (10 == result);
