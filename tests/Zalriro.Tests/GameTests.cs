@@ -62,7 +62,7 @@ namespace Zalriro.Tests {
 			return caption;
 		}
 
-		static void At(float time) { Until(() => GameController.Instance.MusicTime >= time); }
+		internal static void At(float time) { Until(() => GameController.Instance.MusicTime >= time); }
 
 		static void Hit(int[] lanes, float time, float hold = 0) {
 			At(time);

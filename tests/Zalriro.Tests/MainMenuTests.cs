@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 using static Zalriro.Tests.PlayerTests;
+using static Zalriro.Tests.Support;
 using Object = UnityEngine.Object;
 
 namespace Zalriro.Tests {
@@ -13,19 +14,12 @@ namespace Zalriro.Tests {
 		public MainMenuTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			Support.NewDevice("main-menu");
-			Boot();
 		}
 
 		// Enters the stand-in server's reward codes and receives the gifts, as the gift box does.
 		static void Receive(params string[] codes) {
-			foreach (string code in codes) gv.Instance.applyInputCode(Support.Await(WebAPI.completeRewardCode(code)));
+			Codes(codes);
 			gv.Instance.applyReceiveGift(Support.Await(WebAPI.receiveGift(gv.Instance.UserGiftList.Select(x => x.Id).ToArray())));
-		}
-
-		// A play of the first stage's song, uploaded and applied as the result screen does.
-		static void Upload(int difficulty, int perfect = 0) {
-			gv.Instance.applyMissionResult(Support.Await(WebAPI.uploadMissionResult("MC0010001", "ST0010001", 100, 0, perfect, 0, 0, 0, 0, 0, difficulty, 0, new string[0], new int[0], true, false)));
 		}
 
 		static string Sprite(string name) { return GameObject.Find(name).GetComponent<Image>().sprite.name; }
@@ -33,7 +27,8 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheArrowsGoThroughTheReleasedStages() {
 			using (new Server("--tutorial-step", "0", "--beat-level", "9")) {
-				string normal = ToMenu(() => Upload(0, 45));
+				ToMenu("menu", () => Upload(false, 100, 0, 45));
+				string normal = Play("screen");
 				Assert.Contains("text Lock: Lock\ntext Name: しろねこ\ntext Lock: Lock\ntext Name: くろねこ\ntext Name: ?\ntext Name: ?\ntext Lock: Lock\ntext Name: みけねこ\n"
 					+ "text BeatLevel: び〜とレベル MAX\ntext BeatGaugeText: 5.00%\ntext StageName: ねこのひろば\n", normal);
 				Assert.DoesNotContain("LimitTimeText", normal);
@@ -49,7 +44,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void AMenuCatTappedShowsItsDetail() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu(() => Receive("NEWCAT"));
+				ToMenu("menu", () => Receive("NEWCAT"));
 				Engine.Run(2);
 				var cat = Object.FindObjectsOfType(typeof(CatController)).Cast<CatController>().Single();
 				Assert.Contains(GameObject.Find("CatWaitPointParent").transform.Cast<Transform>(), p => Vector2.Distance(p.position, cat.transform.position) < 0.1f);
@@ -68,7 +63,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheStatusHeaderFollowsTheFoodAndOpensTheShopAndTheNotice() {
 			using (new Server("--tutorial-step", "0")) {
-				Assert.Contains("text UserName: Mio\ntext CatFood: 5個\ntext LimitCatFood: 0個\n", ToMenu());
+				Assert.Contains("text UserName: Mio\ntext CatFood: 5個\ntext LimitCatFood: 0個\n", ToMenu("menu"));
 				Receive("NEKOBEAT", "EVENTFOOD");
 				Assert.Contains("text CatFood: 10個\ntext LimitCatFood: 3個\n", Play("screen"));
 				Assert.Contains("dialog 限定きゃっとふ〜ど: イベント期間限定", Play("tap LimitCatFoodButton", "screen"));
@@ -79,7 +74,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheDictionaryAndTheStageSelectOpenAndGoBack() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu();
+				ToMenu("menu");
 				Assert.Contains("text LimitCatFood: 0個\nbutton BackButton\nbutton CatFoodButton", Play("tap DictionaryButton", "screen"));
 				string select = Play("tap BackButton", "tap StageSelectButton", "wait 1", "screen");
 				Assert.Contains("text Lock: Lock\ntext Name: しろねこ\ntext Lock: Lock\ntext Name: くろねこ\ntext Lock: Lock\ntext Name: みけねこ\ntext New: NEW\n"
@@ -91,14 +86,14 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void MusicSelectShowsTheSongAndKeepsTheBaitsWhileTheyLast() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu();
+				ToMenu("menu");
 				Assert.Matches("text EasyNeedStamina: x 5\n(.*\n)*text MusicName: ねこのマーチ\ntext ArtistName: Zalriro\ntext Stamina: x20\ntext UserName: Mio\n",
 					Play("tap MusicSelectButton", "wait 1", "tap NextButton", "tap PrevButton", "screen"));
 				Assert.Contains("dialog エラー: ランキングが登録されていません [OK]", Play("tap RankingButton", "wait 1", "screen"));
 				Assert.Contains("button Food1Button", Play("tap OK", "wait 1", "tap BackButton", "tap ToShopButton", "screen"));
 				Play("tap BackButton");
-				Upload(0);
-				Upload(1);
+				Upload(false, 100, 0);
+				Upload(false, 100, 1);
 				gv.Instance.buyBait(Support.Await(WebAPI.buyBait("RT0010001")));
 				Assert.Contains("text EasyNeedStamina: x 5\ntext NormalNeedStamina: x 7\ntext HardNeedStamina: x 10\n", Play("tap MusicSelectButton", "wait 1", "screen"));
 				Assert.Equal(new[] { 1, 4, 7 }, new[] { "Easy", "Normal", "Hard" }.Select(x => GameObject.Find(x + "LevelGauge").GetComponentsInChildren<Image>().Count(i => i.sprite.name == "MusicSelect/LevelOn")));

@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 
 using static Zalriro.Tests.PlayerTests;
+using static Zalriro.Tests.Support;
 
 namespace Zalriro.Tests {
 	// The options screens and the main menu's dialogs, through the player's scene table and commands.
@@ -13,27 +14,10 @@ namespace Zalriro.Tests {
 			Application.systemLanguage = SystemLanguage.English;
 		}
 
-		// A new player of the device from the title to the main menu, named Mio; `prepare` runs once
-		// logged in. Returns the main menu's screen with its first dialog.
-		static string ToMenu(string device = "options", Action prepare = null) {
-			Support.NewDevice(device);
-			Boot();
-			Play("wait 1", "tap TouchScreenButton", "wait 1");
-			prepare?.Invoke();
-			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "screen");
-		}
-
 		// The main menu, its first dialog closed, then the commands.
 		static string Menu(params string[] commands) {
-			ToMenu();
-			return Play(new[] { "tap OK", "wait 1" }.Concat(commands).ToArray());
-		}
-
-		// A returning player's launch: the title, the prologue, the main menu.
-		static string Launch() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 2", "screen"); }
-
-		static void Upload() {
-			gv.Instance.applyMissionResult(Support.Await(WebAPI.uploadMissionResult("MC0010001", "ST0010001", 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, new string[0], new int[0], true, false)));
+			ToMenu("options");
+			return Play(commands);
 		}
 
 		[Fact]
@@ -91,11 +75,11 @@ namespace Zalriro.Tests {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu("inviter");
 				string inviter = SystemInfo.deviceUniqueIdentifier;
-				string line = Uri.UnescapeDataString(Play("tap OK", "wait 1", "tap OptionsButton", "tap LINEInviteButton", "wait 1", "tap LINEInviteButton"));
+				string line = Uri.UnescapeDataString(Play("tap OptionsButton", "tap LINEInviteButton", "wait 1", "tap LINEInviteButton"));
 				Assert.Contains("OpenURL: http://line.me/R/msg/text/?招待コード：\nINV000001\n\niOSをお使いの方はこちら↓\n" + GameConfig.Invite_Url_IOS
 					+ "\n\nAndroid端末をお使いの方はこちら↓\n" + GameConfig.Invite_Url_Android + "\n", line);
 				ToMenu("invitee");
-				Assert.Contains("dialog コードにゅうりょく", Play("tap OK", "wait 1", "tap OptionsButton", "tap InputCode", "wait 1", "type CodeField INV000001", "tap SendCodeButton", "wait 1", "screen"));
+				Assert.Contains("dialog コードにゅうりょく", Play("tap OptionsButton", "tap InputCode", "wait 1", "type CodeField INV000001", "tap SendCodeButton", "wait 1", "screen"));
 				SystemInfo.deviceUniqueIdentifier = inviter;
 				Boot();
 				Launch();
@@ -120,14 +104,14 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheReviewCampaignAfterThreePlaysThanksAYesWithAGiftAndTakesANo() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu("reviewer", () => { Upload(); Upload(); Upload(); });
-				Assert.Contains("お手数だけどもう一度書いてみてね [Yes No]", Play("tap OK", "wait 1", "screen"));
+				ToMenu("reviewer", () => { Upload(false, 0); Upload(false, 0); Upload(false, 0); });
+				Assert.Contains("お手数だけどもう一度書いてみてね [Yes No]", Play("screen"));
 				string yes = Play("tap Yes", "wait 2", "screen");
 				Assert.Contains("OpenURL: " + GameConfig.Review_Url, yes);
 				Assert.Contains("dialog レビューキャンペーン: レビューを書いてくれたお礼を送ったよ / ギフトをチェックしてね [OK]", yes);
 				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "レビューキャンペーン" && x.Name == "プレミアムまたたび" && x.Count == 50);
-				ToMenu("declines", () => { Upload(); Upload(); Upload(); });
-				Assert.DoesNotContain("dialog", Play("tap OK", "wait 1", "tap No", "wait 2", "screen"));
+				ToMenu("declines", () => { Upload(false, 0); Upload(false, 0); Upload(false, 0); });
+				Assert.DoesNotContain("dialog", Play("tap No", "wait 2", "screen"));
 				Assert.DoesNotContain(gv.Instance.UserGiftList, x => x.Reason == "レビューキャンペーン");
 				Assert.False(Support.Await(WebAPI.login("")).IsShowReviewPopup);
 			}
@@ -136,8 +120,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheFirstCommercialIsShownOnceAndNotAgainToday() {
 			using (new Server("--tutorial-step", "0")) {
-				Assert.Contains("dialog ラウンドワンコラボイベント: ラウンドワンコラボイベント開催中！", ToMenu());
-				Play("tap OK", "wait 1");
+				Assert.Contains("dialog ラウンドワンコラボイベント: ラウンドワンコラボイベント開催中！", ToMenu("options"));
 				Assert.True(PlayerPrefs.HasKey("IsNotDisplayCommercialToday_" + gv.Instance.Now.ToString("d") + "_1"));
 				SceneCoordinator.Instance.toTitleMenu();
 				string again = Launch();

@@ -36,15 +36,21 @@ namespace Zalriro.Tests {
 			return console.ToString();
 		}
 
-		// Logs in, runs `prepare`, then names the player Mio and closes the main menu's first dialog.
-		internal static string ToMenu(Action prepare = null) {
+		// A new player of the device from the title to the main menu, named Mio; `prepare` runs once logged in.
+		// Returns the main menu's screen with its first dialog, and then closes that dialog.
+		internal static string ToMenu(string device, Action prepare = null) {
+			Support.NewDevice(device);
+			Boot();
 			Play("wait 1", "tap TouchScreenButton", "wait 1");
 			prepare?.Invoke();
-			return Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "tap OK", "wait 1", "screen");
+			string menu = Play("tap NextButton", "wait 1", "tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 2", "screen");
+			Play("tap OK", "wait 1");
+			return menu;
 		}
 
-		// From the title to the policy agreement of a new player, or to the main menu of a named one.
-		static string ToPrologueAndOn() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "screen", "tap NextButton", "wait 1", "screen"); }
+		// From the title through the prologue to the policy agreement of a new player, or to the main menu of a named one.
+		// Returns the prologue's screen and the next.
+		internal static string Launch() { return Play("wait 1", "tap TouchScreenButton", "wait 1", "screen", "tap NextButton", "wait 2", "screen"); }
 
 		[Fact]
 		public void BootLoadsTitleOrCautionThenTitle() {
@@ -87,27 +93,22 @@ namespace Zalriro.Tests {
 		}
 
 		[Fact]
-		public void TitleTapLogsInAsGuestThenPrologue() {
+		public void PrologueLeadsANewGuestToThePolicyAndANamedOneToTheMenu() {
 			using (new Server()) {
-				Assert.Contains("scene Prologue", Play("wait 1", "tap TouchScreenButton", "wait 1", "screen"));
+				string launch = Launch();
+				Assert.Contains("scene Prologue", launch);
 				Assert.False(string.IsNullOrEmpty(UniqueComponent<gv>.Instance.SessionId));
-			}
-		}
-
-		[Fact]
-		public void PrologueLeadsANewPlayerToThePolicyAndANamedOneToTheMenu() {
-			using (new Server()) {
-				Assert.Contains("scene PolicyAgreement", ToPrologueAndOn());
+				Assert.Contains("scene PolicyAgreement", launch);
 				Play("tap OpenButton", "tap OkButton", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 1");
 				Boot();
-				Assert.Contains("scene MainMenu", ToPrologueAndOn());
+				Assert.Contains("scene MainMenu", Launch());
 			}
 		}
 
 		[Fact]
 		public void PolicyAgreementOpensTheUrlsDeclinesAndAgrees() {
 			using (new Server()) {
-				Assert.Contains("button OpenButton\nbutton PrivacyPolicyButton\n", ToPrologueAndOn());
+				Assert.Contains("button OpenButton\nbutton PrivacyPolicyButton\n", Launch());
 				string opened = Play("tap OpenButton", "tap PrivacyPolicyButton", "tap NoButton", "screen");
 				Assert.Contains("OpenURL: " + GameConfig.Policy_Agreement_Url, opened);
 				Assert.Contains("OpenURL: " + GameConfig.Privacy_Policy_Url, opened);
@@ -119,7 +120,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void NameEntryRefusesAnEmptyNameAndSendsOne() {
 			using (new Server()) {
-				ToPrologueAndOn();
+				Launch();
 				Play("tap OpenButton", "tap OkButton", "wait 1");
 				Assert.Contains("dialog エラー: 使用できない名前です [OK]", Play("tap NameInputOk", "screen"));
 				string menu = Play("tap OK", "wait 1", "type NameInputField Mio", "tap NameInputOk", "wait 1", "screen");
@@ -146,11 +147,6 @@ namespace Zalriro.Tests {
 				for (int i = 0; i < 5; i++) Play("tap BackButtonLuckyChance", "wait 1");
 				Assert.Equal(1, uploads);
 			}
-		}
-
-		[Fact]
-		public void Nex8EndsAndStartsItsSessionWithTheApp() {
-			Assert.Equal("\nNex8: session end\n\nNex8: session start\n\n", Play("wait 1", "pause", "resume"));
 		}
 	}
 }

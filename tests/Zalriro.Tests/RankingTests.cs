@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using UnityEngine.UI;
 using Velrono.Unity.Utils;
@@ -9,6 +8,7 @@ using Xunit;
 
 using static Zalriro.Tests.GameTests;
 using static Zalriro.Tests.PlayerTests;
+using static Zalriro.Tests.Support;
 using Object = UnityEngine.Object;
 
 namespace Zalriro.Tests {
@@ -17,14 +17,6 @@ namespace Zalriro.Tests {
 		public RankingTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			Support.NewDevice("ranking-test");
-			Boot();
-		}
-
-		// A score uploaded (and applied to the event's state, as the result screen does) for the event's song, or for the first stage's.
-		static void Upload(int score, bool eventSong = true) {
-			var response = Support.Await(WebAPI.uploadMissionResult(eventSong ? "MC0010002" : "MC0010001", eventSong ? "ST0010002" : "ST0010001", score, 0, 0, 0, 0, 0, 0, 0, 0, 0, new string[0], new int[0], true, false));
-			gv.Instance.applyEventInfo(response);
 		}
 
 		// Other players, each named and with one score on the event's song.
@@ -34,15 +26,10 @@ namespace Zalriro.Tests {
 				SystemInfo.deviceUniqueIdentifier = "rival" + i;
 				gv.Instance.SessionId = Support.Await(WebAPI.login("")).SessionId;
 				Support.Await(WebAPI.editUserName("Rival" + i));
-				Upload(scores[i]);
+				Upload(true, scores[i]);
 			}
 			SystemInfo.deviceUniqueIdentifier = device;
 			gv.Instance.SessionId = session;
-		}
-
-		// Moves the stand-in server's clock on by days.
-		static void Later(int days) {
-			using (var http = new HttpClient()) http.PostAsync(GameConfig.Game_Server_Url.Replace("/api", "/clock?days=" + days), new StringContent("")).Result.EnsureSuccessStatusCode();
 		}
 
 		static string Period() {
@@ -55,13 +42,14 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheRankingListsTheTopTenOrThePlayersRowsByTotalOrHighScore() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu(() => {
+				ToMenu("ranking-test", () => {
 					Rivals(Enumerable.Range(1, 11).Select(x => x * 1000).ToArray());
-					Upload(4500);
-					Upload(300, false);
-					Upload(200, false);
+					Upload(true, 4500);
+					Upload(false, 300);
+					Upload(false, 200);
 				});
-				string top = Play("tap EventBannerButton", "wait 1", "tap EventRankings", "wait 1", "screen");
+				// Three plays bring the review campaign's dialog first.
+				string top = Play("tap No", "wait 1", "tap EventBannerButton", "wait 1", "tap EventRankings", "wait 1", "screen");
 				Assert.Contains("text Crown1: 金のかんむり\ntext NameText: Rival10\ntext RankText: 1位\ntext ScoreText: 11,000てん\ntext Crown2: 銀のかんむり\ntext NameText: Rival9\n", top);
 				Assert.Contains("text NameText: Mio\ntext RankText: 8位\ntext ScoreText: 4,500てん\n", top);
 				Assert.Contains("text RankText: 10位\n", top);
@@ -87,7 +75,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheBannerOpensTheEventsDetailsAndTheirButtons() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu(() => { Rivals(5000); Upload(3000); });
+				ToMenu("ranking-test", () => { Rivals(5000); Upload(true, 3000); });
 				Assert.Equal("EventBanner/Start", Banner("MainMenu/EventBanner"));
 				string details = Play("tap EventBannerButton", "wait 1", "screen");
 				Assert.Contains(Period(), details);
@@ -107,10 +95,10 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void AfterTheEventTheMenuTellsTheRankOnceAndTheBannerEndsThenGoes() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu(() => Upload(2000));
+				ToMenu("ranking-test", () => Upload(true, 2000));
 				Later(15);
 				Boot();
-				Assert.Contains("dialog イベントランキング報酬: 第1位にランクインしました。 [OK]", Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 1", "screen"));
+				Assert.Contains("dialog イベントランキング報酬: 第1位にランクインしました。 [OK]", Launch());
 				Assert.Contains("dialog ラウンドワンコラボイベント", Play("tap OK", "wait 1", "screen"));
 				Play("tap OK", "wait 1");
 				Assert.Contains(gv.Instance.UserGiftList, x => x.Reason == "イベントランキング報酬" && x.CatId == "CT0010003");
@@ -119,7 +107,7 @@ namespace Zalriro.Tests {
 				Assert.Equal("EventBanner/End", Banner("Event/EventBanner"));
 				Later(2);
 				Boot();
-				string menu = Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 1", "screen");
+				string menu = Launch();
 				Assert.DoesNotContain("イベントランキング報酬", menu);
 				Assert.DoesNotContain("EventBannerButton", menu);
 			}
@@ -130,7 +118,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void AfterPlayingTheEventSongTheDetailsAndTheRankingShowIt() {
 			using (new Server("--tutorial-step", "0", "--event-type", "1", "--beat-level", "2")) {
-				ToMenu();
+				ToMenu("ranking-test");
 				Play("tap EventBannerButton", "wait 1", "tap ToEventButton", "wait 1", "tap EasyButton");
 				Answer("Yes");
 				Until(() => Scene == "GameMain" && Music.IsPlaying);

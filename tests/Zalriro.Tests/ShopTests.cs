@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using TapjoyUnity;
 using UnityEngine;
@@ -9,6 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 using static Zalriro.Tests.PlayerTests;
+using static Zalriro.Tests.Support;
 
 namespace Zalriro.Tests {
 	// The shops, the gift box, the ticket draw and the stamina gauge of the main menu, through the player.
@@ -16,12 +16,6 @@ namespace Zalriro.Tests {
 		public ShopTests() {
 			Debug.isDebugBuild = false;
 			Application.systemLanguage = SystemLanguage.English;
-			Support.NewDevice("shop-test");
-			Boot();
-		}
-
-		static void Codes(params string[] codes) {
-			foreach (string code in codes) gv.Instance.applyInputCode(Support.Await(WebAPI.completeRewardCode(code)));
 		}
 
 		static int Count(string screen, string line) { return Regex.Matches(screen, "^" + line + "$", RegexOptions.Multiline).Count; }
@@ -29,7 +23,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void BuyingABaitSpendsTheRowsPriceAndTooLittleFoodShowsTheServersError() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu();
+				ToMenu("shop-test");
 				string shop = Play("tap ShopSelectButton", "tap ItemShopButton", "wait 1", "screen");
 				Assert.Equal(4, Count(shop, "button ItemShopNode"));
 				Assert.Contains("text NameText: プレミアムまたたび\ntext CatchText: ねこが出てくる数がウルトラアップ！\ntext CountText: 10個セット\ntext PriceText: 3個\n", shop);
@@ -44,7 +38,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheFoodShopFailsUnpaidAndAddsTheFoodThatAPaidPurchaseBrings() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu();
+				ToMenu("shop-test");
 				Assert.Contains("text CatFood: 5個\ntext LimitCatFood: 0個\ndialog エラー: 購入に失敗しました。 [OK]",
 					Play("tap CatFoodButton", "tap Food1Button", "wait 0.1", "screen"));
 				StandInStore.PayNext = true;
@@ -57,13 +51,12 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheTicketShowsTheOfferwallAndDrawsOneItemPerEarnedTicket() {
 			using (new Server("--tutorial-step", "0", "--exam")) {
-				ToMenu();
+				ToMenu("shop-test");
 				Assert.Contains("dialog 確認: 準備中です！ [OK]", Play("tap PickUpTikect", "wait 1", "screen"));
 				Assert.Null(MenuController.Instance.OfferwallPlacement);
 			}
 			using (new Server("--tutorial-step", "0")) {
-				Boot();
-				ToMenu();
+				ToMenu("shop-test");
 				int shown = 0, balance = -1;
 				Action<TJPlacement> count = _ => shown++;
 				TJPlacement.OnContentShow += count;
@@ -87,7 +80,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheGiftBoxReceivesOneOrAllRebuildsItsListAndReportsExpiredGifts() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu();
+				ToMenu("shop-test");
 				Codes("NEWCAT", "NEKOBEAT");
 				string box = Play("tap GiftButton", "wait 1", "screen");
 				Assert.Contains("text Name: ねこ×1\ntext Reason: シリアルコード\n", box);
@@ -101,12 +94,13 @@ namespace Zalriro.Tests {
 				Codes("EVENTFOOD");
 				Assert.Equal(2, Count(Play("tap GiftButton", "wait 1", "screen"), "button Receive"));
 				SceneCoordinator.Instance.toTitleMenu();
-				Assert.Equal(2, Count(Play("wait 1", "tap TouchScreenButton", "wait 1", "tap NextButton", "wait 2", "tap GiftButton", "wait 1", "screen"), "button Receive"));
+				Launch();
+				Assert.Equal(2, Count(Play("tap GiftButton", "wait 1", "screen"), "button Receive"));
 				string all = Play("tap AllReceive", "tap Yes", "wait 1", "screen");
 				Assert.Contains("text CatFood: 10個\ntext LimitCatFood: 3個\n", all);
 				Assert.Equal(0, Count(Play("tap OK", "wait 1", "screen"), "button (Receive|AllReceive)"));
 				gv.Instance.drawGacha(Support.Await(WebAPI.drawGacha(2)));
-				new HttpClient().Send(new HttpRequestMessage(HttpMethod.Post, GameConfig.Game_Server_Url.Replace("/api", "/clock?days=31")) { Content = new StringContent("") }).Dispose();
+				Later(31);
 				string expired = Play("tap BackButton", "tap GiftButton", "wait 1", "tap AllReceive", "tap Yes", "wait 1", "screen");
 				Assert.Contains("text CatFood: 10個", expired);
 				Assert.Contains("dialog ギフトうけとり: 期限切れのギフトがうけとれなかったよ。", expired);
@@ -116,7 +110,7 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheStaminaGaugeShowsThePointsAndTheTimeToTheNext() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu(() => gv.Instance.challengeMission(Support.Await(WebAPI.challengeMission("MC0010001", 0, 0, 0, "ST0010001"))));
+				ToMenu("shop-test", () => gv.Instance.challengeMission(Support.Await(WebAPI.challengeMission("MC0010001", 0, 0, 0, "ST0010001"))));
 				Assert.Matches("text TermTime: 0(4:5[0-9]|5:00)\n", Play("wait 1", "screen"));
 				Assert.Equal(15, GameObject.Find("StaminaGauge").GetComponentsInChildren<Image>().Count(x => x.color != Color.black));
 			}

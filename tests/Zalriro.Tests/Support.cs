@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using UniRx;
 using UnityEngine;
@@ -17,10 +18,9 @@ namespace Zalriro.Tests {
 		public readonly List<(HttpListenerRequest Request, string Body)> Requests = new List<(HttpListenerRequest, string)>();
 		public string Url { get; }
 
-		public Loopback(Func<HttpListenerRequest, string, (int, string)> handler, string host = "127.0.0.1") {
-			int port = Support.FreePort();
-			Url = "http://127.0.0.1:" + port;
-			listener.Prefixes.Add("http://" + host + ":" + port + "/");
+		public Loopback(Func<HttpListenerRequest, string, (int, string)> handler) {
+			Url = "http://127.0.0.1:" + Support.FreePort();
+			listener.Prefixes.Add(Url + "/");
 			listener.Start();
 			listener.BeginGetContext(Answer, handler);
 		}
@@ -84,6 +84,25 @@ namespace Zalriro.Tests {
 			if (error != null) throw error;
 			Assert.True(done, "no answer");
 			return value;
+		}
+
+		// A play uploaded and applied as the result screen does: of the event's song, or of the first stage's.
+		public static void Upload(bool eventSong, int score, int difficulty = 0, int perfect = 0) {
+			var response = Await(WebAPI.uploadMissionResult(eventSong ? "MC0010002" : "MC0010001", eventSong ? "ST0010002" : "ST0010001",
+				score, 0, perfect, 0, 0, 0, 0, 0, difficulty, 0, new string[0], new int[0], true, false));
+			gv.Instance.applyMissionResult(response);
+			gv.Instance.applyEventInfo(response);
+		}
+
+		// Enters the stand-in server's reward codes, as the code screen does.
+		public static void Codes(params string[] codes) {
+			foreach (string code in codes) gv.Instance.applyInputCode(Await(WebAPI.completeRewardCode(code)));
+		}
+
+		// Moves the stand-in server's clock on by days.
+		public static void Later(int days) {
+			using (var http = new HttpClient())
+				http.PostAsync(GameConfig.Game_Server_Url.Replace("/api", "/clock?days=" + days), new StringContent("")).Result.EnsureSuccessStatusCode();
 		}
 	}
 }

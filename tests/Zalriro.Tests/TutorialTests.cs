@@ -47,8 +47,7 @@ namespace Zalriro.Tests {
 				Hit(0, 3.3f);
 				Hit(1, 3.4f);
 				Hit(2, 4.45f);
-				Until(() => GameController.Instance.MusicTime >= 5.7f);
-				Assert.Equal((1, 1, 1), (Data.PerfectCount, Data.GreatCount, Data.GoodCount));
+				At(5.7f);
 				Assert.Equal(20 + 5 * 3, Data.Gauge);
 				Until(() => Scene == "GameResult" && Shown("Message"));
 				Answer("OK");

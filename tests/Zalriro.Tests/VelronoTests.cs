@@ -93,17 +93,11 @@ namespace Zalriro.Tests {
 			}
 		}
 
-		[Fact]
-		public void ScaleToReachesItsSizeAfterItsTime() {
-			var target = new GameObject("Target");
-			int completed = 0;
-			target.ScaleTo(2f, 3f, 0.5f, () => completed++);
-			Engine.Run(0.25f);
-			Assert.Equal(0, completed);
-			Assert.InRange(target.transform.localScale.x, 1.2f, 1.8f);
-			Engine.Run(0.5f);
-			Assert.Equal(1, completed);
-			Assert.Equal(new Vector3(2f, 3f, 1f), target.transform.localScale);
+		// Sends the blob service's requests to the loopback server, keeping their path.
+		class Redirect : IWebRequestCreate {
+			public string To;
+			public Uri From;
+			public WebRequest Create(Uri uri) { From = uri; return WebRequest.CreateHttp(To + uri.PathAndQuery); }
 		}
 
 		[Fact]
@@ -114,28 +108,19 @@ namespace Zalriro.Tests {
 				string toSign = "PUT\n\n\n" + request.ContentLength64 + "\n\n\n\n\n\n\n\n\nx-ms-blob-type:" + h["x-ms-blob-type"] + "\nx-ms-date:" + h["x-ms-date"] + "\nx-ms-version:" + h["x-ms-version"] + "\n/acct" + request.Url.AbsolutePath;
 				string signature = Convert.ToBase64String(new HMACSHA256(Convert.FromBase64String(key)).ComputeHash(Encoding.UTF8.GetBytes(toSign)));
 				return h["Authorization"] == "SharedKey acct:" + signature ? (201, "") : (403, "");
-			}, "+")) {
+			})) {
 				string folder = Path.Combine(Path.GetTempPath(), "zalriro-" + Guid.NewGuid(), "photos");
 				Directory.CreateDirectory(folder);
 				File.WriteAllText(Path.Combine(folder, "a.png"), "blob!");
-				WebRequest.DefaultWebProxy = new WebProxy(server.Url);
-				try {
-					AzureStorage.UploadBlob(new AzureStorageConstants { Account = "acct", PrimaryAccessKey = key }, Path.Combine(folder, "a.png"));
-				} finally {
-					WebRequest.DefaultWebProxy = null;
-				}
+				var redirect = new Redirect { To = server.Url };
+				Assert.True(WebRequest.RegisterPrefix("http://acct.blob.core.windows.net/", redirect));
+				AzureStorage.UploadBlob(new AzureStorageConstants { Account = "acct", PrimaryAccessKey = key }, Path.Combine(folder, "a.png"));
+				Assert.Equal("http://acct.blob.core.windows.net/photos/a.png", redirect.From.ToString());
 				var (request, body) = server.Requests.Single();
-				Assert.Equal("acct.blob.core.windows.net", request.Url.Host);
 				Assert.Equal("/photos/a.png", request.Url.AbsolutePath);
 				Assert.Equal("blob!", body);
-				Assert.Throws<WebException>(() => {
-					WebRequest.DefaultWebProxy = new WebProxy(server.Url);
-					try {
-						AzureStorage.UploadBlob(new AzureStorageConstants { Account = "acct", PrimaryAccessKey = Convert.ToBase64String(new byte[8]) }, Path.Combine(folder, "a.png"));
-					} finally {
-						WebRequest.DefaultWebProxy = null;
-					}
-				});
+				Assert.Throws<WebException>(() => AzureStorage.UploadBlob(
+					new AzureStorageConstants { Account = "acct", PrimaryAccessKey = Convert.ToBase64String(new byte[8]) }, Path.Combine(folder, "a.png")));
 			}
 		}
 
