@@ -19,7 +19,7 @@ namespace GameServer {
 
 	static class Catalogue {
 		public const int MaxStamina = 20, StartCatFood = 5, OneRecoverTime = 5, CatAppearanceFrequency = 20;
-		public const int MaxBeatLevel = 9, GaugePerLevel = 100, UnlockLevel = 3, ReleaseCatPrice = 10;
+		public const int MaxBeatLevel = 9, GaugePerLevel = 100, UnlockLevel = 3;
 
 		// NeedStamina by difficulty (Easy, Normal, Hard).
 		public static readonly int[] NeedStamina = { 5, 7, 10 };

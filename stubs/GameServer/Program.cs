@@ -154,7 +154,6 @@ namespace GameServer {
 			["BuyBait"] = buyBait, ["UploadMissionResult"] = uploadMissionResult, ["LotteryLuckyChance"] = lotteryLuckyChance,
 			["DrawGacha"] = drawGacha, ["CompleteRewardCode"] = completeRewardCode, ["BuyItem"] = buyItem, ["ReceiveGift"] = receiveGift,
 			["RecoverStamina"] = recoverStamina, ["ChallengeMission"] = challengeMission, ["GetRankingData"] = getRankingData,
-			["ReleaseCat"] = releaseCat,
 		};
 
 		// ---- endpoints ----
@@ -409,20 +408,6 @@ namespace GameServer {
 					["BadCount"] = x.Play.Bad, ["MissCount"] = x.Play.Miss,
 				})),
 				["MyData"] = new JsonObject { ["Rank"] = mine < 0 ? -1 : mine + 1, ["Score"] = mine < 0 ? 0 : list[mine].Play.Score },
-			};
-		}
-
-		// A cat not yet owned can be taken in for cat food.
-		static JsonObject releaseCat(Player p, JsonObject data) {
-			var id = text(data, "CatId");
-			if (!Stages.Any(x => x.Cats.Contains(id) || x.RareCat == id)) throw new Refused(ErrorCode.Invalid_Argument);
-			if (p.Cats.ContainsKey(id)) throw new Refused(ErrorCode.Already_Release_Cat);
-			if (p.CatFood < ReleaseCatPrice) throw new Refused(ErrorCode.Not_Enough_CatFood);
-			p.CatFood -= ReleaseCatPrice;
-			addCat(p, id, 1);
-			return new JsonObject {
-				["CatReleaseConditions"] = array(new[] { new JsonObject { ["Id"] = id, ["Type"] = 0, ["Value"] = p.CatFood, ["StringValue"] = "", ["RequireValue"] = ReleaseCatPrice } }),
-				["UserCats"] = userCats(p), ["CatFood"] = p.CatFood,
 			};
 		}
 

@@ -17,11 +17,7 @@ public static class SMSceneConfigurationLoader {
 }
 
 public class SMLevelProgress {
-	public readonly string configurationName;
-
-	public SMLevelProgress(string configurationName) {
-		this.configurationName = configurationName;
-	}
+	public SMLevelProgress(string configurationName) {}
 }
 
 public class SMSceneManager {

@@ -1,6 +1,5 @@
 // Stand-in for UniRx's ReactiveCollection and ReactiveDictionary (UniRx asset, not available here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -48,7 +47,9 @@ namespace UniRx {
 		public TValue NewValue;
 	}
 
-	public interface IReadOnlyReactiveDictionary<TKey, TValue> : IReadOnlyDictionary<TKey, TValue> {
+	public interface IReadOnlyReactiveDictionary<TKey, TValue> {
+		TValue this[TKey key] { get; }
+		bool TryGetValue(TKey key, out TValue value);
 		IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd();
 		IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace();
 	}
@@ -81,13 +82,8 @@ namespace UniRx {
 
 		public void Clear() { inner.Clear(); }
 
-		public int Count { get { return inner.Count; } }
-		public IEnumerable<TKey> Keys { get { return inner.Keys; } }
-		public IEnumerable<TValue> Values { get { return inner.Values; } }
 		public bool ContainsKey(TKey key) { return inner.ContainsKey(key); }
 		public bool TryGetValue(TKey key, out TValue value) { return inner.TryGetValue(key, out value); }
-		public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() { return inner.GetEnumerator(); }
-		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
 		public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() { return added; }
 		public IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace() { return replaced; }

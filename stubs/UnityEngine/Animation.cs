@@ -35,7 +35,6 @@ namespace UnityEngine {
 
 	public struct AnimatorStateInfo {
 		public float normalizedTime { get; internal set; }
-		public float length { get; internal set; }
 		internal string name;
 
 		public bool IsName(string name) { return this.name == name; }
@@ -50,7 +49,7 @@ namespace UnityEngine {
 		public void SetTrigger(string name) { state = name; elapsed = 0f; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) {
-			return new AnimatorStateInfo { name = state, length = stateLength, normalizedTime = stateLength > 0f ? elapsed / stateLength : 1f };
+			return new AnimatorStateInfo { name = state, normalizedTime = stateLength > 0f ? elapsed / stateLength : 1f };
 		}
 
 		void OnEnable() { elapsed = 0f; }

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log }
 
 	public class Logger {
 		public bool logEnabled = true;
@@ -28,20 +28,20 @@ namespace UnityEngine {
 	}
 
 	public enum SystemLanguage { Japanese, English }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Handheld }
 
 	public static class Application {
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string unityVersion { get { return "5.6.0f3"; } }
 		public static string streamingAssetsPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string persistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Zalriro");
+		public static string persistentDataPath { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Zalriro");
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 	}
 
 	public static class Screen {
-		public static int width { get; set; } = 1080;
-		public static int height { get; set; } = 1920;
+		public static int width { get; } = 1080;
+		public static int height { get; } = 1920;
 		public static int sleepTimeout { get; set; }
 	}
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
@@ -99,11 +99,8 @@ namespace UnityEngine {
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = false;
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) received |= Engine.Send(c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				if (c is MonoBehaviour && !c.destroyed) Engine.Send(c, methodName, value);
 		}
 
 		public static GameObject Find(string name) {

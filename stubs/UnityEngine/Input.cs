@@ -4,7 +4,7 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum KeyCode { None, Z }
+	public enum KeyCode { Z }
 
 	public static class Input {
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();

@@ -25,12 +25,7 @@ namespace UnityEngine {
 			localRotation = t.localRotation;
 		}
 
-		public Transform parent {
-			get { return _parent; }
-			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform p) { SetParent(p, true); }
+		public Transform parent { get { return _parent; } }
 
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (p == _parent) return;

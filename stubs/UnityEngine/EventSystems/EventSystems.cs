@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems {
-	public interface IEventSystemHandler {}
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
 
 	public abstract class UIBehaviour : MonoBehaviour {}
 
@@ -31,13 +30,13 @@ namespace UnityEngine.EventSystems {
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) {}
 	}
 
-	public enum EventTriggerType { PointerDown, PointerUp, PointerClick }
+	public enum EventTriggerType { PointerDown, PointerUp }
 
-	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler {
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
 		public class TriggerEvent : UnityEvent<BaseEventData> {}
 
 		public class Entry {
-			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public EventTriggerType eventID;
 			public TriggerEvent callback = new TriggerEvent();
 		}
 
@@ -51,6 +50,5 @@ namespace UnityEngine.EventSystems {
 
 		public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
 		public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-		public void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
 	}
 }

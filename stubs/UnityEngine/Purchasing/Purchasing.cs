@@ -15,7 +15,7 @@ namespace UnityEngine.Purchasing {
 
 	public enum PurchaseFailureReason { PaymentDeclined, UserCancelled }
 
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason {}
 
 	public interface IExtensionProvider {}
 
@@ -27,14 +27,12 @@ namespace UnityEngine.Purchasing {
 
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
 	}
 
 	public class ProductDefinition {
 		public string id { get; internal set; }
-		public ProductType type { get; internal set; }
 	}
 
 	public class Product {
@@ -56,16 +54,10 @@ namespace UnityEngine.Purchasing {
 		public Product purchasedProduct { get; internal set; }
 	}
 
-	public class IDs : IEnumerable<KeyValuePair<string, string>> {
-		readonly List<KeyValuePair<string, string>> ids = new List<KeyValuePair<string, string>>();
-
-		public void Add(string id, params string[] stores) {
-			foreach (var store in stores)
-				ids.Add(new KeyValuePair<string, string>(store, id));
-		}
-
-		public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => ids.GetEnumerator();
-		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	// A product's ids in the stores; the stand-in store sells by the product's own id.
+	public class IDs : IEnumerable {
+		public void Add(string id, params string[] stores) {}
+		IEnumerator IEnumerable.GetEnumerator() { yield break; }
 	}
 
 	public class StandardPurchasingModule {
@@ -78,7 +70,7 @@ namespace UnityEngine.Purchasing {
 		public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) {
-			products.Add(new ProductDefinition { id = id, type = type });
+			products.Add(new ProductDefinition { id = id });
 			return this;
 		}
 	}
@@ -96,7 +88,6 @@ namespace UnityEngine.Purchasing {
 		public static bool PayNext;
 
 		readonly IStoreListener listener;
-		readonly HashSet<Product> pending = new HashSet<Product>();
 
 		public ProductCollection products { get; } = new ProductCollection();
 
@@ -117,13 +108,10 @@ namespace UnityEngine.Purchasing {
 					{ "ProductId", product.definition.id }, { "TransactionID", product.transactionID }, { "Signature", "" } });
 				product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> {
 					{ "TransactionID", product.transactionID }, { "Payload", payload } });
-				if (listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }) == PurchaseProcessingResult.Pending)
-					pending.Add(product);
+				listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
 			});
 		}
 
-		public void ConfirmPendingPurchase(Product product) {
-			pending.Remove(product);
-		}
+		public void ConfirmPendingPurchase(Product product) {}
 	}
 }
