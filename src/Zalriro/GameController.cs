@@ -709,7 +709,8 @@ namespace Zalriro
 
 				if(note.NoteType == MusicNote.NoteType.Barrage)
 				{
-					note.onUpdateCurrentStateAsObservable().Where(x => x == KeyNode.State.Waiting || KeyNode.isCompleted(x)).Select(x => x == KeyNode.State.Waiting).Subscribe(isWaiting =>
+					note.onUpdateCurrentStateAsObservable().Where(x => x == KeyNode.State.Waiting || KeyNode.isCompleted(x))
+						.Select(x => x == KeyNode.State.Waiting).Subscribe(isWaiting =>
 					{
 						BarragePad.SetActive(isWaiting);
 
