@@ -62,6 +62,13 @@ namespace Zalriro.Tests {
 			return caption;
 		}
 
+		// Waits for the result's lucky-chance window or its rank; once the window has opened, taps its button.
+		internal static void LuckyChance(string button) {
+			Until(() => GameObject.Find("LuckyChanceWindow") != null || GameObject.Find("RankSS") != null);
+			Engine.Run(0.5f);
+			if (GameObject.Find("LuckyChanceWindow") != null) PlayerTests.Play("tap " + button);
+		}
+
 		internal static void At(float time) { Until(() => GameController.Instance.MusicTime >= time); }
 
 		static void Hit(int[] lanes, float time, float hold = 0) {
@@ -212,9 +219,7 @@ namespace Zalriro.Tests {
 				Enter("result");
 				PlayAll(Easy.Note);
 				Until(() => Scene == "GameResult");
-				Until(() => GameObject.Find("LuckyChanceWindow") != null || GameObject.Find("RankSS") != null);
-				Engine.Run(0.5f);
-				if (GameObject.Find("LuckyChanceWindow") != null) Program.Do("tap PlayLuckyChance");
+				LuckyChance("PlayLuckyChance");
 				Until(() => GameObject.Find("RankSS") != null);
 				Assert.Equal(("29", "0"), (Text("Sugosugi"), Text("Cppai")));
 				Assert.True(gv.Instance.UserCats["CT0010001"] >= 2);

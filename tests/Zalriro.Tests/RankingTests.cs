@@ -123,9 +123,7 @@ namespace Zalriro.Tests {
 				Answer("Yes");
 				Until(() => Scene == "GameMain" && Music.IsPlaying);
 				foreach (var (lane, time) in new[] { (1, 2f), (0, 4f), (2, 6f), (1, 8f), (0, 10f), (2, 10f), (1, 12f) }) Hit(lane, time);
-				Until(() => GameObject.Find("LuckyChanceWindow") != null || GameObject.Find("RankSS") != null);
-				Engine.Run(0.5f);
-				if (GameObject.Find("LuckyChanceWindow") != null) Play("tap BackButtonLuckyChance");
+				LuckyChance("BackButtonLuckyChance");
 				var captions = new List<string>();
 				Until(() => {
 					var box = UniqueComponent<MessageBox>.Instance;
