@@ -111,6 +111,9 @@ namespace Zalriro.Tests {
 		public void TheStaminaGaugeShowsThePointsAndTheTimeToTheNext() {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu("shop-test", () => gv.Instance.challengeMission(Support.Await(WebAPI.challengeMission("MC0010001", 0, 0, 0, "ST0010001"))));
+				// The server writes whole seconds: a login after the challenge anchors gv.Now at or past its LastRecoverTime.
+				SceneCoordinator.Instance.toTitleMenu();
+				Launch();
 				Assert.Matches("text TermTime: 0(4:5[0-9]|5:00)\n", Play("wait 1", "screen"));
 				Assert.Equal(15, GameObject.Find("StaminaGauge").GetComponentsInChildren<Image>().Count(x => x.color != Color.black));
 			}
