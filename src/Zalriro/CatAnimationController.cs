@@ -115,7 +115,10 @@ namespace Zalriro
 			Observable.TakeWhile(Observable.EveryUpdate(), _ => this.SSRoot == null).Subscribe(_ =>
 			{
 				SSRoot = Parts.RootGetChild(gameObject);
-				this.changeState(this.NextState);
+				if (SSRoot != null)
+				{
+					this.changeState(this.NextState);
+				}
 			}).AddTo(this);
 
 			// Set synchronously before the first frame's callback, so the first state played is

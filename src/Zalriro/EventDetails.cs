@@ -173,14 +173,13 @@ namespace Zalriro
                 buf = string.Join("と\n", list);
             }
 
-            // When nothing is left, lists the final rewards of all entries in EventRewardList, not
-            // only those of this event.
+            // When nothing is left, lists this event's final rewards.
             return nextReward != null ?
                 string.Format("つぎのレベルで<color=cyan>{0}</color>をプレゼント！",buf) :
                 string.Format("ゲージを最大まで上げると{0}をプレゼント！",
                   string.Join("と\n",
                       UniqueComponent<gv>.Instance.EventRewardList
-                          .Where(x => x.Condition.isLastReward())
+                          .Where(x => x.EventId == nowEventInfo.EventId && x.Condition.isLastReward())
                           .Select(x => x.Name).ToArray()));
         }
 
@@ -231,14 +230,18 @@ namespace Zalriro
             // Made new here so the list always exists before any load callback appends to it.
             EventMusicList = new List<MusicInfo>();
 
-            // Every line below dereferences nowEventInfo, so this screen expects an event to be
-            // current when it opens.
+            // Every line below dereferences nowEventInfo, so with no event current the screen
+            // keeps its prefab's texts.
             gv.EventInfo nowEventInfo = UniqueComponent<gv>.Instance.EventInfoList.FirstOrDefault(info => info.isNowEvent());
 
             // 現在のイベントの結果表示状態を変更
             if (nowEventInfo != null)
             {
                 changeEventEndState(nowEventInfo);
+            }
+            else
+            {
+                return;
             }
 
             // イベント期間

@@ -106,10 +106,12 @@ namespace Zalriro
 				// 新しく画面に登場する猫を決める
 				.Subscribe(_ => 
 				{
-					createCatInitializer(ShowCatList);
+					createCatInitializer(ShowCatList.ToList());
 					ShowCatList.Clear();
 				})
 				.AddTo(this);
+			// One tap subscription for every spawn round.
+			onClickCatAsObservable().Subscribe(x => {UniqueComponent<MenuController>.Instance.openCatDetailPopup(CatInfos[x.TypeId]);}).AddTo(this);
 		}
 
 		public void requestShowStageCats()
@@ -166,9 +168,6 @@ namespace Zalriro
 					}
 				})
 				.AddTo(this);
-			// A new tap subscription is added on every call, so after several spawn rounds one tap
-			// opens the detail popup once per round.
-			onClickCatAsObservable().Subscribe(x => {UniqueComponent<MenuController>.Instance.openCatDetailPopup(CatInfos[x.TypeId]);}).AddTo(this);
 		}
 
 		/// <summary>

@@ -524,6 +524,7 @@ namespace Zalriro
 				// Returning after a food shop ad opens the food shop, with the main menu
 				// underneath it on the back stack; the flag is reset so the next visit starts at
 				// the main menu.
+				toMainMenu();
 				toFoodShop();
 				UniqueComponent<gv>.Instance.NextMainMenuName = Menu_MainMenu;
 			}

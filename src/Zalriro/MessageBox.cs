@@ -41,6 +41,7 @@ namespace Zalriro
 
         public delegate void EventHandler(Selected selected);
         public EventHandler Handler { get; private set; }
+        private int ShowCount { get; set; }
 
         #endregion
 
@@ -91,19 +92,23 @@ namespace Zalriro
         #region Inner fucntions
 
 		/// <summary>
-		/// Handler is read when the 0.5 s close animation ends, not on the press. A show() during
-		/// that time replaces it, and the new handler fires.
+		/// Handler is read on the press and called when the 0.5 s close animation ends. A show()
+		/// during that time keeps its dialog open.
 		/// </summary>
 		private void hide(Selected selected) {
+			var handler = Handler;
+			var shown = ShowCount;
 			this.gameObject.ScaleTo(
 				width : 2,
 				height: 0,
 				time  : 0.5f,
 				handler: () => {
-					deactivate();
-					UniqueComponent<CommonUI>.Instance.disableClickGuard();
-					if (Handler != null) {
-						Handler(selected);
+					if (shown == ShowCount) {
+						deactivate();
+						UniqueComponent<CommonUI>.Instance.disableClickGuard();
+					}
+					if (handler != null) {
+						handler(selected);
 					}
 				}, 
 				isIgnoreTimescale: true
@@ -121,6 +126,7 @@ namespace Zalriro
         public void show(string caption, string message, EventHandler handler = null, bool yesno = false)
         {
 			UniqueComponent<CommonUI>.Instance.enableClickGuard();
+			ShowCount++;
 			Caption.text = caption;
 			Message.text = message;
 

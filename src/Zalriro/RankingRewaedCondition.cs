@@ -28,9 +28,8 @@ namespace Zalriro
 
         public bool isAchievement(int value)
         {
-            // True once value exceeds FromRank, so a zero-based rank of 0 only passes for values
-            // of 1 or more.
-            return FromRank < value;
+            // True for a zero-based rank within FromRank..ToRank, both ends included.
+            return FromRank <= value && value <= ToRank;
         }
 
         public int getScore()

@@ -17,8 +17,10 @@ namespace Zalriro
 			node.Name.text = reward.Name;
 			node.Level.text = reward.Condition.getMessage();
 
-			// Marks the reward done when the player's beat level meets its condition.
-			node.Complete.SetActive(reward.Condition.isAchievement(userEventInfo.BeatLevel));
+			// Marks the reward done when the player's rank, or beat level, meets its condition;
+			// never without progress in the event.
+			node.Complete.SetActive(userEventInfo != null && reward.Condition.isAchievement(
+				reward.Condition is RankingRewaedCondition ? userEventInfo.Rank : userEventInfo.BeatLevel));
         }
 	}
 }

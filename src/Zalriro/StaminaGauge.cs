@@ -38,6 +38,7 @@ namespace Zalriro
 			OldTime = TimeSpan.MaxValue;
 
 			var disposable = Alarm.interval(1.0f)
+			   .Where(_ => Nodes.Any(x => x.color == Color.black))
 			   .Subscribe(_ =>
 			              {
 				              var time = getOneRecoverTime();
@@ -57,13 +58,13 @@ namespace Zalriro
 			   .AddTo(this);
 
 			// Once no node is black, stamina is full: the countdown text is cleared and the ticker
-			// is stopped for good.
+			// rests until stamina is spent, starting again from no previous time.
 			gameObject.ObserveEveryValueChanged(_ => Nodes.Count(node => node.color == Color.black))
 			          .Where(count => count == 0)
 			          .Subscribe(_ =>
 			                     {
 				                     TermTime.text = string.Empty;
-				                     disposable.Dispose();
+				                     OldTime = TimeSpan.MaxValue;
 			                     })
 			          .AddTo(this);
 		}

@@ -60,7 +60,7 @@ namespace Zalriro {
 		/// 現在使用しているエサの種類
 		/// </summary>
 		/// <value>The current type of the bait.</value>
-		ReactiveProperty<BaitType> SelectBaitType{get;set;}
+		ReactiveProperty<BaitType> SelectBaitType{get;set;} = new ReactiveProperty<BaitType>();
 		/// <summary>
 		/// 猫ふ〜どの期間限定情報
 		/// </summary>

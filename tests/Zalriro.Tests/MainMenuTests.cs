@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using UniRx;
+using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -54,9 +56,18 @@ namespace Zalriro.Tests {
 				Assert.Equal("CatDetail/RareObjs1", Sprite("RarityImage"));
 				var body = GameObject.Find("CatDetail").GetComponentInChildren<Script_SpriteStudio_Root>();
 				int before = body.AnimationIndex;
+				var popup = GameObject.Find("CatDetail");
 				Play("tap ChangeAnimationButton");
 				Assert.NotEqual(before, body.AnimationIndex);
 				Assert.DoesNotContain("Description", Play("tap BackButton", "screen"));
+				// After more rounds of cats, by going to the next stage and back, a tap opens the detail once.
+				Play("tap RightButton", "wait 1", "tap LeftButton", "wait 4");
+				cat = Object.FindObjectsOfType(typeof(CatController)).Cast<CatController>().Single();
+				at = Camera.main.WorldToScreenPoint(cat.transform.position);
+				int opened = 0;
+				popup.OnEnableAsObservable().Subscribe(_ => opened++);
+				Play(FormattableString.Invariant($"click {at.x} {at.y}"));
+				Assert.Equal(1, opened);
 			}
 		}
 

@@ -113,6 +113,10 @@ namespace Zalriro.Tests {
 				Assert.Contains("OpenURL: " + GameConfig.Policy_Agreement_Url, opened);
 				Assert.Contains("OpenURL: " + GameConfig.Privacy_Policy_Url, opened);
 				Assert.Contains("dialog 利用規約: 「ねこび〜と」を / ご利用頂くには、", opened);
+				// A dialog shown while the last one closes stays open.
+				Play("tap OK");
+				UniqueComponent<MessageBox>.Instance.confirm("B", "b");
+				Assert.Contains("dialog B: b [OK]", Play("wait 1", "screen"));
 				Assert.Contains("scene NameEntry", Play("tap OK", "wait 1", "tap OkButton", "wait 1", "screen"));
 			}
 		}

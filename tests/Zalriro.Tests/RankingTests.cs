@@ -81,7 +81,8 @@ namespace Zalriro.Tests {
 				Assert.Contains(Period(), details);
 				Assert.Contains("text EventScore: <color=lime>現在のイベントスコア:</color> / <color=yellow><size=40>3000</size></color>てん\ntext NowRanking: <color=lime>現在の順位:</color> / <size=40>2位</size>\n", details);
 				Assert.DoesNotContain("NextReward", details);
-				Assert.Contains("text Name: ねこ\ntext Level: 1位\ntext Name: きゃっとふ〜ど\ntext Level: 2位〜10位\n", Play("tap RewardDetails", "wait 1", "screen"));
+				// Second, the player stands in the band of ranks 2 to 10 alone.
+				Assert.Contains("text Name: ねこ\ntext Level: 1位\ntext Complete: 達成\ntext Name: きゃっとふ〜ど\ntext Level: 2位〜10位\n", Play("tap RewardDetails", "wait 1", "screen"));
 				Assert.Contains("text CatName: みけねこ\n", Play("tap BackButton", "wait 1", "tap RewardPickup", "wait 1", "screen"));
 				Assert.Contains("button ShopButton", Play("tap BackButton", "wait 1", "tap HowToPlay", "wait 1", "screen"));
 				Assert.Contains("button ItemShopNode", Play("tap ShopButton", "wait 1", "screen"));

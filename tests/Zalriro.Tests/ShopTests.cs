@@ -110,7 +110,10 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void TheStaminaGaugeShowsThePointsAndTheTimeToTheNext() {
 			using (new Server("--tutorial-step", "0")) {
-				ToMenu("shop-test", () => gv.Instance.challengeMission(Support.Await(WebAPI.challengeMission("MC0010001", 0, 0, 0, "ST0010001"))));
+				ToMenu("shop-test");
+				// Stamina spent while the full gauge stays on the menu starts its countdown again.
+				gv.Instance.challengeMission(Support.Await(WebAPI.challengeMission("MC0010001", 0, 0, 0, "ST0010001")));
+				Assert.Matches("text TermTime: [0-9]{2}:[0-9]{2}\n", Play("wait 1", "screen"));
 				// The server writes whole seconds: a login after the challenge anchors gv.Now at or past its LastRecoverTime.
 				SceneCoordinator.Instance.toTitleMenu();
 				Launch();
