@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -62,8 +63,17 @@ namespace Zalriro.Tests {
 		[Fact]
 		public void ToFloatReadsAJsonRealAndTripleDesInCbcDecryptsItsOwnOutput() {
 			Assert.Equal(1.5f, ((Dictionary<string, object>)Json.Deserialize("{\"Rate\":1.5}")).ToFloat("Rate"));
+			Assert.Equal(1.5f, new Hashtable { ["Rate"] = 1.5 }.ToFloat("Rate"));
 			var des = new TripleDesCryptoObject(new CryptoObjectConstants { KeySize = 192, Padding = PaddingMode.PKCS7, Mode = CipherMode.CBC, EncKey = "0123456789abcdefghijklmn", DecKey = "0123456789abcdefghijklmn" });
 			Assert.Equal(Answer, des.decrypto(des.encrypto(Answer)));
+		}
+
+		[Fact]
+		public void SetRotateionSetsTheAngleRatherThanAddingIt() {
+			var cat = new GameObject("Cat");
+			cat.SetRotateion(new Vector3(0, 0, 30));
+			cat.SetRotateion(new Vector3(0, 0, 30));
+			Assert.Equal(30f, cat.transform.rotation.eulerAngles.z, 3);
 		}
 
 		class Listener : HttpClient.IEventListener {
@@ -113,9 +123,9 @@ namespace Zalriro.Tests {
 				Directory.CreateDirectory(folder);
 				File.WriteAllText(Path.Combine(folder, "a.png"), "blob!");
 				var redirect = new Redirect { To = server.Url };
-				Assert.True(WebRequest.RegisterPrefix("http://acct.blob.core.windows.net/", redirect));
+				Assert.True(WebRequest.RegisterPrefix("https://acct.blob.core.windows.net/", redirect));
 				AzureStorage.UploadBlob(new AzureStorageConstants { Account = "acct", PrimaryAccessKey = key }, Path.Combine(folder, "a.png"));
-				Assert.Equal("http://acct.blob.core.windows.net/photos/a.png", redirect.From.ToString());
+				Assert.Equal("https://acct.blob.core.windows.net/photos/a.png", redirect.From.ToString());
 				var (request, body) = server.Requests.Single();
 				Assert.Equal("/photos/a.png", request.Url.AbsolutePath);
 				Assert.Equal("blob!", body);

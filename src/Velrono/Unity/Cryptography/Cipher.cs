@@ -32,7 +32,7 @@ namespace Velrono.Unity.Cryptography {
 
         static public string md5 (string value) {
 
-            var md5 = new MD5CryptoServiceProvider();
+            using var md5 = new MD5CryptoServiceProvider();
             var bytes = md5.ComputeHash(value.ToBytes());
             var builder = new StringBuilder ();
 

@@ -66,7 +66,7 @@ namespace Velrono.Unity.Extensions {
         }
         
         public static void SetRotateion(this GameObject gameObject, Vector3 rotation) {
-            gameObject.transform.Rotate(rotation);
+            gameObject.transform.rotation = Quaternion.Euler(rotation);
         }
 
         public static void SetRotateion(this GameObject gameObject, GameObject rotation) {

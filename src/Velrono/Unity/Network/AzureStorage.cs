@@ -44,6 +44,7 @@ namespace Velrono.Unity.Network {
 			// The string-to-sign layout below follows this storage service version, so changing
 			// one means changing both.
 			string version = "2012-02-12";
+			string date = now();
 
 			byte[] file_bytes = File.ReadAllBytes(path);
 			int content_length = file_bytes.Length;
@@ -56,7 +57,7 @@ namespace Velrono.Unity.Network {
 				"{0}\n\n\n{1}\n\n\n\n\n\n\n\n\n{2}\n{3}",
 				verb,
 				content_length,
-				string.Format("x-ms-blob-type:{0}\nx-ms-date:{1}\nx-ms-version:{2}", "BlockBlob", now(), version),
+				string.Format("x-ms-blob-type:{0}\nx-ms-date:{1}\nx-ms-version:{2}", "BlockBlob", date, version),
 				string.Format("/{0}/{1}", constants.Account, resource));
 			string auth_header = createAuthorizationHeader(constants, signature);
 			
@@ -65,9 +66,7 @@ namespace Velrono.Unity.Network {
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create (url);
 			request.Method = verb;
 			request.Headers["x-ms-blob-type"] = "BlockBlob";
-			// now() is called again here, separately from the signature. If the second boundary
-			// ticks, the signed date and the sent date differ and the server rejects the request.
-			request.Headers["x-ms-date"] = now();
+			request.Headers["x-ms-date"] = date;
 			request.Headers["x-ms-version"] = version;
 			request.Headers["Authorization"] = auth_header;
 			request.ContentLength = content_length;

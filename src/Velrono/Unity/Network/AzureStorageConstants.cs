@@ -49,7 +49,7 @@ namespace Velrono.Unity.Network {
 		}
 
 		private string makeEndPoint(string target) {
-			return "http://" + Account + "." + target.ToLower() + ".core.windows.net";
+			return "https://" + Account + "." + target.ToLower() + ".core.windows.net";
 		}
 
 	}
