@@ -296,6 +296,11 @@ namespace Zalriro
         ///--------------------------------------------------------------------------------
         public void requestLeave(GameObject leavePoint)
         {
+            // The marker of a wait point still being headed for is hidden, as arrival would.
+            if (!Leaving && !IsMoveCompleted)
+            {
+                TargetPoint.SetActive(false);
+            }
             Leaving = true;
             TargetPoint = leavePoint;
             IsMoveCompleted = false;

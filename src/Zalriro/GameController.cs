@@ -537,9 +537,8 @@ namespace Zalriro
 			Alarm.interval(Bonus_Effect_Delay).Take(Bonus_Effect_Count).Subscribe(_ =>
 			{
 				var effect = EffectPool.findEnabled(x => x.name == catEffectName);
-				// The exclusive upper bound minus one means the last wait point is never chosen
-				// here, unlike in getWaitPoint.
-				var index = UnityEngine.Random.Range(0, CatWaitPoints.Count - 1);
+				// Any wait point may be chosen, as in getWaitPoint.
+				var index = UnityEngine.Random.Range(0, CatWaitPoints.Count);
 				
 				effect.transform.position = CatWaitPoints[index].transform.position;
 				effect.gameObject.SetActive(true);

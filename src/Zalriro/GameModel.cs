@@ -227,9 +227,8 @@ namespace Zalriro {
                 gauge *= 10;
             }
 
-            // The gauge is clamped at 0 from below only. Nothing here holds it under
-            // Max_Gauge_Value or MaxGauge.
-            Data.Gauge = Mathf.Max(Data.Gauge + gauge, 0);
+            // The gauge is kept between 0 and MaxGauge.
+            Data.Gauge = Mathf.Clamp(Data.Gauge + gauge, 0, Data.MaxGauge);
             // The clamp matters on Miss, where the combo would otherwise go below zero.
             Data.Combo = Mathf.Max(Data.Combo + comboCount, 0);
             // This runs after Combo is updated so the returned gain covers this tap's combo count.

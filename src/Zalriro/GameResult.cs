@@ -907,9 +907,9 @@ namespace Zalriro {
 				getCats.AddRange(luckyChanceCatCount);
 
 
-				// The page count is ceil(count/6) over the played cats only, without the appended
-				// lucky chance cats. For example, 7 cats give 2 pages.
-				var maxPageCount = result.CatCount.Count % Page_Cat_Max == 0 ? result.CatCount.Count / Page_Cat_Max : result.CatCount.Count / Page_Cat_Max + 1;
+				// The page count is ceil(count/6) over the listed cats, the appended lucky chance
+				// cats included. For example, 7 cats give 2 pages.
+				var maxPageCount = getCats.Count % Page_Cat_Max == 0 ? getCats.Count / Page_Cat_Max : getCats.Count / Page_Cat_Max + 1;
 
 				if (maxPageCount <= 1) {
 					LeftButton.gameObject.SetActive(false);

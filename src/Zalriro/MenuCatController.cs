@@ -198,9 +198,9 @@ namespace Zalriro
 			var leaveTarget = CatPool.findAll(x => {return !x.Leaving;});
 			foreach (var cat in leaveTarget)
 			{
-				// Only cats not already leaving are sent off, each toward a random spawn point;
-				// the upper bound leaves out the last spawn point.
-				cat.requestLeave(CatSpawnPoints[UnityEngine.Random.Range(0, CatSpawnPoints.Count-1)]);
+				// Only cats not already leaving are sent off, each toward a random spawn point of
+				// them all.
+				cat.requestLeave(CatSpawnPoints[UnityEngine.Random.Range(0, CatSpawnPoints.Count)]);
 			}
 		}
 

@@ -43,9 +43,9 @@ namespace Zalriro
 
             for (int i = 0; i < count; ++i)
             {
-                // The clone is named after the last path segment. With a '/' separator,
+                // The clone is named after the last '/' segment of the Resources path, so
                 // "Notes/Tap" gives "Tap".
-                var obj = PrefabFactory.clone(path, path.Split(Path.DirectorySeparatorChar).Last(), parent, false);
+                var obj = PrefabFactory.clone(path, path.Split('/').Last(), parent, false);
                 var component = obj.GetComponent<T>();
 				obj.transform.localScale = new Vector3(1, 1, 1);
 				add(component);

@@ -80,6 +80,7 @@ namespace Zalriro
         {
             IsCalibrationTestStarted.Value = false;
             CalibrationFilter.SetActive(false);
+            BackButton.interactable = true;
 
             // No key presses leave the current offset unchanged.
             if (result.Count() < 1) return;
@@ -132,7 +133,7 @@ namespace Zalriro
             CalibrationTestButton.onClickAndSoundPlayAsObservable("Button")
                 .Subscribe(a =>
                 {
-                    BackButton.interactable = true;
+                    BackButton.interactable = false;
                     IsCalibrationTestStarted.Value = true;
                 })
                 .AddTo(this);

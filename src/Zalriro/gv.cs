@@ -1128,7 +1128,7 @@ namespace Zalriro {
 		}
 
 		public string getUrlScheme(){
-			var activity = new AndroidJavaClass ("com.ccs.url_scheme.UrlSchemeActivity");
+			using var activity = new AndroidJavaClass ("com.ccs.url_scheme.UrlSchemeActivity");
 			var ret = activity.CallStatic<string> ("getUrlScheme");
 
 			// Null from the Java side is mapped to an empty string, so callers only ever receive a
@@ -1137,7 +1137,7 @@ namespace Zalriro {
 		}
 
 		public void deleteUrlScheme(){
-			var activity = new AndroidJavaClass ("com.ccs.url_scheme.UrlSchemeActivity");
+			using var activity = new AndroidJavaClass ("com.ccs.url_scheme.UrlSchemeActivity");
 			activity.CallStatic ("deleteUrlScheme");
 		}
 	}

@@ -3,7 +3,7 @@
 using System;
 
 namespace UnityEngine {
-	public class AndroidJavaClass {
+	public class AndroidJavaClass : IDisposable {
 		static string urlScheme;
 		readonly string className;
 
@@ -12,6 +12,8 @@ namespace UnityEngine {
 		public T CallStatic<T>(string methodName, params object[] args) { return (T)Call(methodName); }
 
 		public void CallStatic(string methodName, params object[] args) { Call(methodName); }
+
+		public void Dispose() {}
 
 		object Call(string methodName) {
 			if (className == "com.ccs.url_scheme.UrlSchemeActivity") {
