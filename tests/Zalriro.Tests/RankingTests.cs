@@ -65,8 +65,10 @@ namespace Zalriro.Tests {
 				string url = GameConfig.Game_Server_Url;
 				GameConfig.Game_Server_Url = "http://127.0.0.1:1/api";
 				Assert.Contains("dialog エラー: 通信エラー [OK]", Play("tap Top10Button", "wait 1", "screen"));
+				Assert.Contains("dialog エラー: 通信エラー [OK]", Play("tap OK", "wait 1", "tap MyButton", "wait 1", "screen"));
 				GameConfig.Game_Server_Url = url;
 				Assert.Contains("text RankText: 1位\n", Play("tap OK", "wait 1", "tap Top10Button", "wait 1", "screen"));
+				Assert.Contains("text RankText: 12位\n", Play("tap MyButton", "wait 1", "screen"));
 				Assert.Contains("text Crown1: 金のかんむり\ntext NameText: Mio\ntext RankText: 1位\ntext ScoreText: 300てん\n",
 					Play("tap BackButton", "tap BackButton", "wait 1", "tap MusicSelectButton", "wait 1", "tap RankingButton", "wait 1", "screen"));
 			}

@@ -81,8 +81,11 @@ namespace Zalriro.Tests {
 		public void TheGiftBoxReceivesOneOrAllRebuildsItsListAndReportsExpiredGifts() {
 			using (new Server("--tutorial-step", "0")) {
 				ToMenu("shop-test");
+				// Opened empty first, the box takes all once gifts come.
+				Play("tap GiftButton", "wait 1", "tap BackButton");
 				Codes("NEWCAT", "NEKOBEAT");
 				string box = Play("tap GiftButton", "wait 1", "screen");
+				Assert.True(GameObject.Find("AllReceive").GetComponent<Button>().interactable);
 				Assert.Contains("text Name: ねこ×1\ntext Reason: シリアルコード\n", box);
 				Assert.Equal(2, Count(box, "button Receive"));
 				string one = Play("tap Receive", "tap Yes", "wait 1", "screen");
