@@ -110,7 +110,7 @@ namespace Zalriro
 					ShowCatList.Clear();
 				})
 				.AddTo(this);
-			// One tap subscription for every spawn round.
+			// One tap subscription, made once, serves every spawn round.
 			onClickCatAsObservable().Subscribe(x => {UniqueComponent<MenuController>.Instance.openCatDetailPopup(CatInfos[x.TypeId]);}).AddTo(this);
 		}
 

@@ -37,7 +37,7 @@ namespace Zalriro
 			// time exists.
 			OldTime = TimeSpan.MaxValue;
 
-			var disposable = Alarm.interval(1.0f)
+			Alarm.interval(1.0f)
 			   .Where(_ => Nodes.Any(x => x.color == Color.black))
 			   .Subscribe(_ =>
 			              {
