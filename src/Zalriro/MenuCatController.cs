@@ -195,11 +195,11 @@ namespace Zalriro
 		/// </summary>
 		public void requestCatLeave()
 		{
-			var leaveTarget = CatPool.findAll(x => {return !x.Leaving;});
+			var leaveTarget = CatPool.findAll(x => {return x.gameObject.activeSelf && !x.Leaving;});
 			foreach (var cat in leaveTarget)
 			{
-				// Only cats not already leaving are sent off, each toward a random spawn point of
-				// them all.
+				// Only cats on screen and not already leaving are sent off, each toward a random
+				// spawn point of them all.
 				cat.requestLeave(CatSpawnPoints[UnityEngine.Random.Range(0, CatSpawnPoints.Count)]);
 			}
 		}

@@ -40,6 +40,17 @@ namespace Zalriro.Tests {
 				Assert.Contains("text BeatLevel: び〜とレベル 9\ntext BeatGaugeText: 0.00%\ntext StageName: ねこのおまつり\n", limited);
 				Assert.Equal("Assets/ST001/ST0010002/Background", Sprite("Background"));
 				Assert.Contains("text StageName: ねこのひろば", Play("tap LeftButton", "wait 1", "screen"));
+				// Two met cats leave at a stage change; a change back once the first has walked off, the second still leaving,
+				// turns the view all the same, and both cats come back.
+				gv.Instance.applyMissionResult(Support.Await(WebAPI.uploadMissionResult("MC0010001", "ST0010001", 100, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+					new[] { "CT0010001", "CT0010002" }, new[] { 1, 1 }, true, false)));
+				Play("tap RightButton", "wait 4", "tap LeftButton");
+				var cats = Object.FindObjectsOfType(typeof(CatController)).Cast<CatController>().ToList();
+				GameTests.Until(() => cats.Any(x => !x.gameObject.activeSelf));
+				Assert.Contains(cats, x => x.Leaving);
+				Assert.Contains("text BeatGaugeText: 0.00%\ntext StageName: ねこのおまつり\n", Play("tap RightButton", "screen"));
+				Play("wait 4");
+				Assert.Equal(2, Object.FindObjectsOfType(typeof(CatController)).Length);
 			}
 		}
 
