@@ -53,13 +53,13 @@ namespace Velrono.Unity.Network {
 			// slot, then the canonical x-ms-* headers sorted by name, then
 			// "/account/container/blob". Each empty line must stay, because the count of newlines
 			// fixes each header's position.
-			String signature = string.Format(
+			String stringToSign = string.Format(
 				"{0}\n\n\n{1}\n\n\n\n\n\n\n\n\n{2}\n{3}",
 				verb,
 				content_length,
 				string.Format("x-ms-blob-type:{0}\nx-ms-date:{1}\nx-ms-version:{2}", "BlockBlob", date, version),
 				string.Format("/{0}/{1}", constants.Account, resource));
-			string auth_header = createAuthorizationHeader(constants, signature);
+			string auth_header = createAuthorizationHeader(constants, stringToSign);
 			
 			Uri url = new Uri(constants.BlobEndPoint + "/" + resource);
 
