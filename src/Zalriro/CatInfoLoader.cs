@@ -15,13 +15,11 @@ namespace Zalriro
         public static IObservable<CatInfo> load(string id){
             // The path is relative to a Resources folder. For id "x" it is "Assets/x/CatInfo". A
             // missing asset emits null.
-            var obj = Resources.Load<CatInfo> ("Assets/" + id+"/CatInfo");
-            return Observable.Return(obj);
+            return Observable.Return(Resources.Load<CatInfo> ("Assets/" + id+"/CatInfo"));
         }
 
         public static IObservable<CatController> loadCatController(string id){
-            var obj = Resources.Load<GameObject> ("Assets/" + id+"/Cat");
-            return Observable.Return(obj.GetComponent<CatController> ());
+            return Observable.Return(Resources.Load<GameObject> ("Assets/" + id+"/Cat").GetComponent<CatController> ());
         }
 
         /// <summary>
@@ -29,8 +27,7 @@ namespace Zalriro
         /// it.
         /// </summary>
         public static IObservable<CatAnimationController> loadCatAnimationController(string id){
-            var obj = Resources.Load<GameObject> ("Assets/" + id+"/Cat");
-            return Observable.Return(obj.GetComponent<CatAnimationController> ());
+            return Observable.Return(Resources.Load<GameObject> ("Assets/" + id+"/Cat").GetComponent<CatAnimationController> ());
         }
     }
 }

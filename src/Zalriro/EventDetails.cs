@@ -267,19 +267,19 @@ namespace Zalriro
                 .FirstOrDefault(info => info.EventId == nowEventInfo.EventId);
 
             //イベントのスコア
-            EventScore.text = nowEventInfo.Type == 0 ?
+            EventScore.text = nowEventInfo.Type == (int)gv.EventType.Ranking ?
                  "<color=lime>現在のイベントスコア:</color>\n<color=yellow><size=40>" + userEvent.Score + "</size></color>てん" :
                  "<color=lime>現在のび〜とれべる:</color>\n<color=yellow><size=40>" + userEvent.BeatLevel + "</size></color>";
 
             // Type 1 events show the next reward and type 0 events show the rank; other types show
             // neither.
-            NextReward.gameObject.SetActive(nowEventInfo.Type == 1);
-            if (nowEventInfo.Type == 1)
+            NextReward.gameObject.SetActive(nowEventInfo.Type == (int)gv.EventType.Achievement);
+            if (nowEventInfo.Type == (int)gv.EventType.Achievement)
             {
                 NextReward.text = getRewardMessage(userEvent, nowEventInfo);
             }
 
-            NowRanking.gameObject.SetActive(nowEventInfo.Type == 0);
+            NowRanking.gameObject.SetActive(nowEventInfo.Type == (int)gv.EventType.Ranking);
             // The text is always set but visible only for type 0; Rank is zero-based, so Rank 0
             // shows as 1位 and -1 as not participating.
             NowRanking.text = string.Format("<color=lime>現在の順位:</color>\n<size=40>{0}</size>",

@@ -389,7 +389,7 @@ namespace Zalriro
 		{
 			// Fraction of climax thresholds already reached. On Normal, a cat rate of 0.30 passes
 			// 0.20 but not 0.40, giving 1/2 = 0.5. At 0.40 or more the result is 1.
-			return (float)getCountRatiosOnClimax().Count( x => x <= catCountRate ) / (float)getCountRatiosOnClimax().Count();
+			return (float)getCountRatiosOnClimax().Count( x => x <= catCountRate ) / getCountRatiosOnClimax().Count();
 		}
 
 		/// <summary>
@@ -502,9 +502,9 @@ namespace Zalriro
 
 				cat.gameObject.SetActive(true);
 
-				// Rare values of 13 or more get the pooled rare effect. The pool holds
+				// Rare values of S or more get the pooled rare effect. The pool holds
 				// Bonus_Effect_Count effects.
-				if(CatInfos[cat.TypeId].Rare >= 13)
+				if(CatInfos[cat.TypeId].Rare >= (int)gv.CatRare.S)
 				{
 					var effect = RareCatEffectPool.findEnabled(x => !x.IsUsing);
 
@@ -625,7 +625,7 @@ namespace Zalriro
 			// Recomputed when the cat count changes, and also once MaxCatCount is set by the
 			// server response. The Where filter keeps the division away from a zero maximum while
 			// nothing has loaded.
-			ClimaxRate = CatCount.Merge(this.ObserveEveryValueChanged(_ => MaxCatCount).Where(x => x > 0).Select(_ => CatCount.Value)).Select(_ => (float)CatCount.Value / (float)MaxCatCount).Select( x => getClimaxRate(x) ).ToReadOnlyReactiveProperty().AddTo(this);
+			ClimaxRate = CatCount.Merge(this.ObserveEveryValueChanged(_ => MaxCatCount).Where(x => x > 0).Select(_ => CatCount.Value)).Select(_ => (float)CatCount.Value / MaxCatCount).Select( x => getClimaxRate(x) ).ToReadOnlyReactiveProperty().AddTo(this);
 
 			// 演出アニメーション
 			ExcellentAnimation = Excellent.GetComponent<Animation>();
@@ -642,9 +642,9 @@ namespace Zalriro
 				{
 					var cats = CatParent.GetComponentsInChildren<CatController>(true);
 
-					var discharge = cats.GroupBy( cat => cat.TypeId );
+					var catsByType = cats.GroupBy( cat => cat.TypeId );
 
-					foreach(var type in discharge)
+					foreach(var type in catsByType)
 					{
 						// Counts every CatController under CatParent, including inactive pooled
 						// ones, grouped by type.
@@ -671,14 +671,14 @@ namespace Zalriro
 			// loaded, and only then is the music info requested. Any failure resets gv and shows
 			// the title-return error.
 			WebAPI.challengeMission(UniqueComponent<gv>.Instance.CurrentMusicId, (int)UniqueComponent<gv>.Instance.CurrentMusicDifficulity, UniqueComponent<gv>.Instance.ItemSelector.SelectCatmint.Value.Id, UniqueComponent<gv>.Instance.ItemSelector.SelectFeatherToy.Value.Id, UniqueComponent<gv>.Instance.StageSelector.SelectStage.Value.Selection.StageId).Do(_ => UniqueComponent<GameModel>.Instance.setTakeItem(UniqueComponent<gv>.Instance.ItemSelector.SelectCatmint.Value, UniqueComponent<gv>.Instance.ItemSelector.SelectFeatherToy.Value)).Do(response => UniqueComponent<gv>.Instance.challengeMission(response)).SelectMany(response => { CatAppearanceFrequency = response.CatAppearanceFrequency; MaxCatCount = response.Cats.Sum(x => x.Count); return createAllCatLoadAsObservable(response.Cats); }).SelectMany(_ => UniqueComponent<GameModel>.Instance.requestLoadMusicInfo(UniqueComponent<gv>.Instance.CurrentMusicId, UniqueComponent<gv>.Instance.CurrentMusicDifficulity)).Subscribe(
-			a =>
+			musicPlayerPrefab =>
 			{
 				UniqueComponent<NowLoading>.Instance.hide();
 
 				// The gauge starts at the server's CatAppearanceFrequency.
 				UniqueComponent<GameModel>.Instance.Data.Gauge = CatAppearanceFrequency;
 				
-				var sound = PrefabFactory.clone(a, "MusicPlayer");
+				var sound = PrefabFactory.clone(musicPlayerPrefab, "MusicPlayer");
 
 				Bgm = sound.GetComponent<AudioSource>();
 

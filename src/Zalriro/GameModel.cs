@@ -228,7 +228,7 @@ namespace Zalriro {
             }
 
             // The gauge is kept between 0 and MaxGauge.
-            Data.Gauge = Mathf.Clamp(Data.Gauge + gauge, 0, Data.MaxGauge);
+            Data.Gauge = Mathf.Clamp(Data.Gauge + gauge, Min_Gauge_Value, Data.MaxGauge);
             // The clamp matters on Miss, where the combo would otherwise go below zero.
             Data.Combo = Mathf.Max(Data.Combo + comboCount, 0);
             // This runs after Combo is updated so the returned gain covers this tap's combo count.
