@@ -287,8 +287,8 @@ namespace Zalriro {
 			var unlockDifficulty = difficulty != beforeMaxDifficulty;
 			if (unlockDifficulty) {
 				return MusicInfoLoader.load(UniqueComponent<gv>.Instance.CurrentMusicId).SelectMany(
-					(MusicInfo a) => {
-						return UniqueComponent<MessageBox>.Instance.ConfirmAsObservable("難度アンロック", "<color=yellow>" + a.Name + "</color>\nの\n<color=yellow>" + getDifficultyString(difficulty) + "</color>\nがアンロックされたよ\n\n難度アンロック報酬がギフトからもらえるよ");
+					(MusicInfo musicInfo) => {
+						return UniqueComponent<MessageBox>.Instance.ConfirmAsObservable("難度アンロック", "<color=yellow>" + musicInfo.Name + "</color>\nの\n<color=yellow>" + getDifficultyString(difficulty) + "</color>\nがアンロックされたよ\n\n難度アンロック報酬がギフトからもらえるよ");
 					}
 				);
 			}
@@ -384,17 +384,17 @@ namespace Zalriro {
 			switch ((StageState)response.StageProgressState) {
 			case StageState.None: {
 					// First throws if the selected stage is no longer in ReleasedStages.
-					var b = UniqueComponent<gv>.Instance.ReleasedStages.First(x => x.StageId == before.Stage.StageId);
+					var afterStage = UniqueComponent<gv>.Instance.ReleasedStages.First(x => x.StageId == before.Stage.StageId);
 					return new Tuple<long, long, long>[]{
-						new Tuple<long, long, long>(before.Stage.CurrentBeatGauge, b.CurrentBeatGauge, before.Stage.MaxBeatGauge),
+						new Tuple<long, long, long>(before.Stage.CurrentBeatGauge, afterStage.CurrentBeatGauge, before.Stage.MaxBeatGauge),
 					};
 				}
 			case StageState.LevelUp:
 			case StageState.Unlock: {
-					var b = UniqueComponent<gv>.Instance.ReleasedStages.First(x => x.StageId == before.Stage.StageId);
+					var afterStage = UniqueComponent<gv>.Instance.ReleasedStages.First(x => x.StageId == before.Stage.StageId);
 					return new Tuple<long, long, long>[]{
 						new Tuple<long, long, long>(before.Stage.CurrentBeatGauge, before.Stage.MaxBeatGauge, before.Stage.MaxBeatGauge),
-						new Tuple<long, long, long>(0, b.CurrentBeatGauge, b.MaxBeatGauge),
+						new Tuple<long, long, long>(0, afterStage.CurrentBeatGauge, afterStage.MaxBeatGauge),
 					};
 				}
 			}
@@ -413,15 +413,14 @@ namespace Zalriro {
 
 			float time = 0;
 
-			var beatGauge = currentBeatGauge;
-			var diffGauge = afterBeatGauge - beatGauge;
+			var diffGauge = afterBeatGauge - currentBeatGauge;
 			while (time < Delay_Of_Next_Animation) {
 				if (cancel.IsCancellationRequested) {
 					yield break;
 				}
 
 				// With diff 50 at time 0.5 the gauge shows current+25.
-				updateBeatGauge(beatGauge + (long)Mathf.Floor(diffGauge * (time / Delay_Of_Next_Animation)), maxBeatGauge, isEvent);
+				updateBeatGauge(currentBeatGauge + (long)Mathf.Floor(diffGauge * (time / Delay_Of_Next_Animation)), maxBeatGauge, isEvent);
 
 				yield return null;
 
@@ -806,9 +805,9 @@ namespace Zalriro {
 					Retry.onClickAndSoundPlayAsObservable("Button").Subscribe(_ => retry()).AddTo(this);
 				},
 				(e) => {
-					Velrono.VelronoException m = e as Velrono.VelronoException;
-					if (m != null) {
-						switch (m.Code) {
+					Velrono.VelronoException velronoException = e as Velrono.VelronoException;
+					if (velronoException != null) {
+						switch (velronoException.Code) {
 						case ErrorCode.Event_Already_Finish:
 							ErrorHelper.defaultTitleBackError(e);
 							break;

@@ -236,10 +236,8 @@ namespace Zalriro
 		GameObject getMenu(string name)
 		{
 			// Returns null when no menu has that name; callers then fail on SetActive.
-			var _target = 
-				Menus.Where(o => {return o.name == name;})
+			return Menus.Where(o => {return o.name == name;})
 				.FirstOrDefault();
-			return _target;
 		}
 
 		/// <summary>
@@ -249,10 +247,8 @@ namespace Zalriro
 		/// <param name="name">Name.</param>
 		GameObject getPopupWindow(string name)
 		{
-			var _target = 
-				Popups.Where(o => {return o.name == name;})
+			return Popups.Where(o => {return o.name == name;})
 				.FirstOrDefault();
-			return _target;
 		}
 
 		/// <summary>
