@@ -6,13 +6,13 @@ namespace Zalriro
 {
 	public class BuyBaitRequest : HttpRequest
     {
-		public BuyBaitRequest (string v1) : base(GameConfig.Game_Server_Url + "/BuyBait")
+		public BuyBaitRequest (string rateId) : base(GameConfig.Game_Server_Url + "/BuyBait")
 		{
 			// Uses the SessionId of gv at construction time.
 			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body ["Data"] = new Hashtable
 			{
-				{"BaitId", v1},
+				{"BaitId", rateId},
 			};
         }
     }

@@ -6,13 +6,13 @@ namespace Zalriro
 {
 	public class CompleteRewardCodeRequest : HttpRequest
     {
-		public CompleteRewardCodeRequest (string v1) : base(GameConfig.Game_Server_Url + "/CompleteRewardCode")
+		public CompleteRewardCodeRequest (string inputCode) : base(GameConfig.Game_Server_Url + "/CompleteRewardCode")
 		{
 			Body ["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			// The code is sent exactly as given, with no trimming or case change.
 			Body ["Data"] = new Hashtable
 			{
-				{"InputCode", v1},
+				{"InputCode", inputCode},
 			};
         }
     }

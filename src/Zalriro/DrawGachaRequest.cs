@@ -9,7 +9,7 @@ namespace Zalriro
 {
 	public class DrawGachaRequest : HttpRequest
 	{
-	    public DrawGachaRequest(int v1)
+	    public DrawGachaRequest(int drawCount)
 	        : base(GameConfig.Game_Server_Url + "/DrawGacha")
 	    {
 	        // The session id is read when the request is built, so a request made before login
@@ -18,7 +18,7 @@ namespace Zalriro
 			// The server reads request fields from the nested Data table, not from the top level
 			// of the body.
 			Body["Data"] = new Hashtable{
-						{"DrawCount", v1},
+						{"DrawCount", drawCount},
 					};
 
 	    }

@@ -9,13 +9,13 @@ namespace Zalriro
 {
 	public class EditUserNameRequest : HttpRequest
 	{
-	    public EditUserNameRequest(string v1)
+	    public EditUserNameRequest(string name)
 	        : base(GameConfig.Game_Server_Url + "/EditUserName")
 	    {
 	        // The session id is read when the request is built, not when it is sent.
 	        Body["SessionId"] = Velrono.Unity.Utils.UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable{
-						{"Name", v1},
+						{"Name", name},
 					};
 
 	    }

@@ -13,12 +13,12 @@ namespace Zalriro
 		/// Builds a T through its public constructor that takes exactly one P1; if there is none,
 		/// ci is null and Invoke throws.
 		/// </summary>
-		public static T Construct<T, P1>(P1 v1)
+		public static T Construct<T, P1>(P1 arg)
 		{
 			ConstructorInfo ci = typeof(T).GetConstructor(new Type[]{ typeof(P1) });
 			// Exceptions thrown inside the constructor arrive wrapped in
 			// TargetInvocationException.
-			return (T)ci.Invoke(new object[]{v1});
+			return (T)ci.Invoke(new object[]{arg});
 		}
 	}
 }

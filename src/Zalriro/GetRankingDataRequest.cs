@@ -9,17 +9,17 @@ namespace Zalriro
 {
 	public class GetRankingDataRequest : HttpRequest
 	{
-	    public GetRankingDataRequest(string v1, string v2, int v3, int v4)
+	    public GetRankingDataRequest(string missionId, string eventId, int startIndex, int sortType)
 	        : base(GameConfig.Game_Server_Url + "/GetRankingData")
 	    {
 	        Body["SessionId"] = Velrono.Unity.Utils.UniqueComponent<gv>.Instance.SessionId;
 			// All four keys are always sent; the server decides how to treat an empty mission or
 			// event id.
 			Body["Data"] = new Hashtable{
-						{"MissionId", v1},
-						{"EventId", v2},
-						{"StartIndex", v3},
-						{"SortType", v4},
+						{"MissionId", missionId},
+						{"EventId", eventId},
+						{"StartIndex", startIndex},
+						{"SortType", sortType},
 					};
 
 	    }

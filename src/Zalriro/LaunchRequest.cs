@@ -10,14 +10,14 @@ namespace Zalriro
 {
 	public class LaunchRequest : HttpRequest
 	{
-	    public LaunchRequest(string v1, string v3)
+	    public LaunchRequest(string unityVersion, string platform)
 	        : base(GameConfig.Game_Server_Url + "/Launch")
 	    {
 	        Body["SessionId"] = Velrono.Unity.Utils.UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable{
-						{"UnityVersion", v1},
+						{"UnityVersion", unityVersion},
 						{"SystemInfo", SystemInfoExtensions.ToHashtable()},
-						{"Platform", v3},
+						{"Platform", platform},
 					};
 
 	    }

@@ -10,12 +10,12 @@ namespace Zalriro
 {
 	public class LoginRequest : HttpRequest
 	{
-	    public LoginRequest(string v1)
+	    public LoginRequest(string socialPlatformId)
 	        : base(GameConfig.Game_Server_Url + "/Login")
 	    {
 	        Body["SessionId"] = Velrono.Unity.Utils.UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable{
-						{"SocialPlatformId", v1},
+						{"SocialPlatformId", socialPlatformId},
 						{"SystemInfo", SystemInfoExtensions.ToHashtable()},
 					};
 

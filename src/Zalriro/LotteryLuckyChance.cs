@@ -13,14 +13,14 @@ namespace Zalriro
 	/// </summary>
 	public class LotteryLuckyChanceRequest : HttpRequest
 	{
-		public LotteryLuckyChanceRequest(string v1)
+		public LotteryLuckyChanceRequest(string stageId)
 			:
 		base(GameConfig.Game_Server_Url + "/LotteryLuckyChance")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"StageId", v1},
+				{"StageId", stageId},
 			};
 		}
 	}

@@ -14,14 +14,14 @@ namespace Zalriro
 	/// </summary>
 	public class ReceiveGiftRequest : HttpRequest
 	{
-		public ReceiveGiftRequest(long[] v1)
+		public ReceiveGiftRequest(long[] giftIds)
 			:
 		base(GameConfig.Game_Server_Url + "/ReceiveGift")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"GiftIds", v1},
+				{"GiftIds", giftIds},
 			};
 		}
 	}

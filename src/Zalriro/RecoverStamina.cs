@@ -12,14 +12,14 @@ namespace Zalriro
 		/// <summary>
 		/// ItemType is sent as a plain int; what each value means is decided by the server.
 		/// </summary>
-		public RecoverStaminaRequest(int v1)
+		public RecoverStaminaRequest(int itemType)
 			:
 		base(GameConfig.Game_Server_Url + "/RecoverStamina")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"ItemType", v1},
+				{"ItemType", itemType},
 			};
 		}
 	}

@@ -13,14 +13,14 @@ namespace Zalriro
 	/// </summary>
 	public class ReleaseCatRequest : HttpRequest
 	{
-		public ReleaseCatRequest(string v1)
+		public ReleaseCatRequest(string catId)
 			:
 		base(GameConfig.Game_Server_Url + "/ReleaseCat")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"CatId", v1},
+				{"CatId", catId},
 			};
 		}
 	}

@@ -13,14 +13,14 @@ namespace Zalriro
 	/// </summary>
 	public class SendReviewIntentionRequest : HttpRequest
 	{
-		public SendReviewIntentionRequest(bool v1)
+		public SendReviewIntentionRequest(bool isWriteIntention)
 			:
 		base(GameConfig.Game_Server_Url + "/SendReviewIntention")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"IsWriteIntention", v1},
+				{"IsWriteIntention", isWriteIntention},
 			};
 		}
 	}

@@ -11,32 +11,33 @@ namespace Zalriro
 	public class UploadMissionResultRequest : HttpRequest
 	{
 		/// <summary>
-		/// Arguments map to body keys by position, v1 to MissionId through v16 to IsLuckyChance, so
+		/// Arguments map to body keys by position, missionId to MissionId through isLuckyChance to
+		/// IsLuckyChance, so
 		/// reordering the parameters silently changes which value the server gets.
 		/// </summary>
-		public UploadMissionResultRequest(string v1, string v2, int v3, int v4, int v5, int v6, int v7, int v8, int v9, int v10, int v11, int v12, string[] v13, int[] v14, bool v15, bool v16)
+		public UploadMissionResultRequest(string missionId, string stageId, int score, int maxCombo, int perfectCount, int greatCount, int goodCount, int badCount, int missCount, int life, int difficulty, int totalNoteCount, string[] catIds, int[] catCounts, bool isUpload, bool isLuckyChance)
 			:
 		base(GameConfig.Game_Server_Url + "/UploadMissionResult")
 		{
         	Body["SessionId"] = UniqueComponent<gv>.Instance.SessionId;
 			Body["Data"] = new Hashtable
 			{
-				{"MissionId", v1},
-				{"StageId", v2},
-				{"Score", v3},
-				{"MaxCombo", v4},
-				{"PerfectCount", v5},
-				{"GreatCount", v6},
-				{"GoodCount", v7},
-				{"BadCount", v8},
-				{"MissCount", v9},
-				{"Life", v10},
-				{"Difficulty", v11},
-				{"TotalNoteCount", v12},
-				{"CatIds", v13},
-				{"CatCounts", v14},
-				{"IsUpload", v15},
-				{"IsLuckyChance", v16},
+				{"MissionId", missionId},
+				{"StageId", stageId},
+				{"Score", score},
+				{"MaxCombo", maxCombo},
+				{"PerfectCount", perfectCount},
+				{"GreatCount", greatCount},
+				{"GoodCount", goodCount},
+				{"BadCount", badCount},
+				{"MissCount", missCount},
+				{"Life", life},
+				{"Difficulty", difficulty},
+				{"TotalNoteCount", totalNoteCount},
+				{"CatIds", catIds},
+				{"CatCounts", catCounts},
+				{"IsUpload", isUpload},
+				{"IsLuckyChance", isLuckyChance},
 			};
 		}
 	}
