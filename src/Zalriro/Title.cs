@@ -37,10 +37,10 @@ namespace Zalriro
                 {
                     ErrorHelper.defaultTitleBackError(e, () =>
                     {
-                        var decoratedException = e as VelronoException;
-                        if (null != decoratedException)
+                        var velronoException = e as VelronoException;
+                        if (null != velronoException)
                         {
-                            switch (decoratedException.Code)
+                            switch (velronoException.Code)
                             {
                                 case ErrorCode.Need_Application_Update:
                                     Application.OpenURL(GameConfig.Store_Url);

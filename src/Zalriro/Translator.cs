@@ -79,9 +79,9 @@ namespace Zalriro
 			switch (languageCode)
 			{
 				case SystemLanguage.Japanese:
-					return 1;
+					return (int)HeaderElements.Japanese;
 			}
-			return 2;
+			return (int)HeaderElements.English;
 		}
 
 		public static string get(string id)

@@ -12,8 +12,7 @@ namespace Zalriro
 	{
 		/// <summary>
 		/// Arguments map to body keys by position, missionId to MissionId through isLuckyChance to
-		/// IsLuckyChance, so
-		/// reordering the parameters silently changes which value the server gets.
+		/// IsLuckyChance, so reordering the parameters silently changes which value the server gets.
 		/// </summary>
 		public UploadMissionResultRequest(string missionId, string stageId, int score, int maxCombo, int perfectCount, int greatCount, int goodCount, int badCount, int missCount, int life, int difficulty, int totalNoteCount, string[] catIds, int[] catCounts, bool isUpload, bool isLuckyChance)
 			:

@@ -22,7 +22,7 @@ namespace Zalriro
 		public UserStageInfo(LoginResponse.StageInfoParam stageInfo)
 		{
 			this.StageId = stageInfo.Id;
-			this.Category = (StageCategory)(Int32)stageInfo.Category;
+			this.Category = (StageCategory)stageInfo.Category;
 			this.CurrentBeatGauge = stageInfo.CurrentBeatGauge;
 			this.MaxBeatGauge = stageInfo.MaxBeatGauge;
 			this.BeatLevel = stageInfo.BeatLevel;
@@ -36,7 +36,7 @@ namespace Zalriro
 		public UserStageInfo(UploadMissionResultResponse.StageInfoParam stageInfo)
 		{
 			this.StageId = stageInfo.Id;
-			this.Category = (StageCategory)(Int32)stageInfo.Category;
+			this.Category = (StageCategory)stageInfo.Category;
 			this.CurrentBeatGauge = stageInfo.CurrentBeatGauge;
 			this.MaxBeatGauge = stageInfo.MaxBeatGauge;
 			this.BeatLevel = stageInfo.BeatLevel;

@@ -1022,10 +1022,10 @@ namespace Zalriro {
 		/// </summary>
 		/// <param name="selectedMusicId">Selected music identifier.</param>
 		/// <param name="difficulity">Difficulity.</param>
-		/// <param name="handler1">Handler1.</param>
-		/// <param name="handler2">Handler2.</param>
+		/// <param name="recoverStaminaHandler">Recover stamina handler.</param>
+		/// <param name="buyCatFoodHandler">Buy cat food handler.</param>
 		/// <param name="playMusic">Play music.</param>
-		public void requestStartMusic(string selectedMusicId, MusicScore.Difficulity difficulity, MessageBox.EventHandler handler1, MessageBox.EventHandler handler2, Action playMusic){
+		public void requestStartMusic(string selectedMusicId, MusicScore.Difficulity difficulity, MessageBox.EventHandler recoverStaminaHandler, MessageBox.EventHandler buyCatFoodHandler, Action playMusic){
 			// 現在の難易度を保存
 			UniqueComponent<gv>.Instance.CurrentMusicDifficulity = difficulity;
 
@@ -1050,10 +1050,10 @@ namespace Zalriro {
 				var remainingFood = UniqueComponent<gv>.Instance.LimitedCatFoodInfo.Count >= 1 ? UniqueComponent<gv>.Instance.LimitedCatFoodInfo.Count - 1 : UniqueComponent<gv>.Instance.My.UserCatFood - 1;
 				UniqueComponent<MessageBox>.Instance.yesNo("スタミナ不足", "スタミナが不足してるよ。\n"+catFoodName+"で回復する？\n\n"+
 					"回復すると"+catFoodName+"が\n<color=yellow>"+remainingFood+ "</color>こになるよ",
-					handler1);
+					recoverStaminaHandler);
 			}
 			else if (UniqueComponent<gv>.Instance.My.Stamina < playableMissionParam.NeedStamina && UniqueComponent<gv>.Instance.My.UserCatFood == 0) {
-				UniqueComponent<MessageBox>.Instance.yesNo("スタミナ不足", "スタミナが不足してるよ。\nきゃっとふ〜どを購入する？", handler2);
+				UniqueComponent<MessageBox>.Instance.yesNo("スタミナ不足", "スタミナが不足してるよ。\nきゃっとふ〜どを購入する？", buyCatFoodHandler);
 			}
 			else{
 				playMusic ();
@@ -1092,8 +1092,8 @@ namespace Zalriro {
 		public void updateLoginCommercialKeyAll(){
 			// This only covers ids in CommercialList, which login fills; calling before login
 			// throws on the null list.
-			foreach (var d in UniqueComponent<gv>.Instance.CommercialList) {
-				UniqueComponent<gv>.Instance.updateLoginCommercialKey (d.Id);
+			foreach (var commercial in UniqueComponent<gv>.Instance.CommercialList) {
+				UniqueComponent<gv>.Instance.updateLoginCommercialKey (commercial.Id);
 			}
 		}
 

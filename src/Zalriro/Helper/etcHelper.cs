@@ -10,7 +10,7 @@ using Velrono.Unity.Extensions;
 
 namespace Zalriro.Helper {
 	static class EtcHelper {
-		public static IObservable<T> attachTimeout <T>(IObservable<T> observable, int timeout = 60) {
+		public static IObservable<T> attachTimeout <T>(IObservable<T> observable, int timeout = GameConfig.Default_Timeout) {
 			return observable.Timeout (TimeSpan.FromSeconds ((double)timeout));
 		}
 
