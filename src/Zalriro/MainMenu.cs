@@ -110,7 +110,7 @@ namespace Zalriro
             }
             // Float division avoids integer truncation to 0; a MaxBeatGauge of zero gives NaN or
             // infinity instead of throwing.
-            this.BeatGauge.value = (float)stageInfo.CurrentBeatGauge / (float)stageInfo.MaxBeatGauge;
+            this.BeatGauge.value = (float)stageInfo.CurrentBeatGauge / stageInfo.MaxBeatGauge;
 
             int encounterableCount = EncounterableCatInfos.Value[stageInfo.StageId].Count;
             // Every slot stays visible; slots beyond the stage's cat count show the secret

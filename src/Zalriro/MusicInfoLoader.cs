@@ -13,22 +13,19 @@ namespace Zalriro
     {
         public static IObservable<MusicInfo> load(string id)
         {
-            var res = Resources.Load<MusicInfo>(string.Format("{0}{1}{2}", "Assets/MC001/", id, "/MusicInfo"));
-            return Observable.Return(res);
+            return Observable.Return(Resources.Load<MusicInfo>(string.Format("{0}{1}{2}", "Assets/MC001/", id, "/MusicInfo")));
         }
 
         public static IObservable<MusicScore> loadScore(string id, MusicScore.Difficulity difficulity)
         {
             // For id "a1" the path is Assets/MC001/a1/ plus the difficulty's enum name, so
             // renaming an enum member breaks its lookup.
-            var res = Resources.Load<MusicScore>(string.Format("{0}{1}{2}{3}", "Assets/MC001/", id, "/", difficulity.ToString()));
-            return Observable.Return(res);
+            return Observable.Return(Resources.Load<MusicScore>(string.Format("{0}{1}{2}{3}", "Assets/MC001/", id, "/", difficulity.ToString())));
         }
 
         public static IObservable<GameObject> createMusicPlayer(string id)
         {
-            var res = Resources.Load<GameObject>(string.Format("{0}{1}{2}", "Assets/MC001/", id, "/Music"));
-            return Observable.Return(res);
+            return Observable.Return(Resources.Load<GameObject>(string.Format("{0}{1}{2}", "Assets/MC001/", id, "/Music")));
         }
     }
 }

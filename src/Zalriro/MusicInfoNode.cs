@@ -32,8 +32,7 @@ namespace Zalriro
 			// Start runs on the next frame, so Start can read it.
 			var _node = PrefabFactory.clone("Prefabs/MusicInfoNode", "MusicInfoNode", parent);
 			_node.transform.localPosition = Vector3.zero;
-			var _comp = _node.GetComponent<MusicInfoNode>();
-			_comp.Info = info;
+			_node.GetComponent<MusicInfoNode>().Info = info;
 		}
 
 		void Start()

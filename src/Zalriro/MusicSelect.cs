@@ -134,9 +134,9 @@ namespace Zalriro {
 					if ( selected == MessageBox.Selected.Yes ) {
 						NowLoading.Instance.show();
 
-						// Picks item type 5 when any limited cat food is held, otherwise 0, as the
-						// stamina recovery item sent to the server.
-						var restoreItem = ( gv.ItemType )( gv.Instance.LimitedCatFoodInfo.Count > 0 ? 5 : 0 );
+						// Picks Limited_Cat_Food when any limited cat food is held, otherwise CatFood, as
+						// the stamina recovery item sent to the server.
+						var restoreItem = gv.Instance.LimitedCatFoodInfo.Count > 0 ? gv.ItemType.Limited_Cat_Food : gv.ItemType.CatFood;
 
 						WebAPI.recoverStamina( ( int )restoreItem )
 							.Subscribe( ( RecoverStaminaResponse response ) => {
@@ -165,9 +165,9 @@ namespace Zalriro {
 					var difficultyNames = new string[] { "い〜じ〜", "の〜まる", "は〜ど" };
 					var catmintName = getItemName( ( gv.BaitType )gv.Instance.ItemSelector.SelectCatmint.Value.Id );
 					var featherToyName = getItemName( ( gv.BaitType )gv.Instance.ItemSelector.SelectFeatherToy.Value.Id );
-					// Catmint id 2 outside an event stage adds a red note that the item will not
+					// Event catmint outside an event stage adds a red note that the item will not
 					// be used.
-					var invalidItemNote = gv.Instance.ItemSelector.SelectCatmint.Value.Id == 2 && gv.Instance.StageSelector.SelectStage.Value.Selection.Category != UserStageInfo.StageCategory.Event
+					var invalidItemNote = gv.Instance.ItemSelector.SelectCatmint.Value.Id == ( int )gv.BaitType.Event && gv.Instance.StageSelector.SelectStage.Value.Selection.Category != UserStageInfo.StageCategory.Event
 						? "<color=red>\n\n※無効なあいてむを選択しています\nあいてむは使用されずに\nゲームが開始されます</color>"
 						: string.Empty;
 					var message = string.Format( "\n<color=yellow>{0} ({1})</color>\nを\n{2}\n{3}\nでプレイする？{4}",

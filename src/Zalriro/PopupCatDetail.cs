@@ -124,10 +124,10 @@ namespace Zalriro {
                                // One clone is made under CatParent and looked up again by id to
                                // get the pooled instance rather than the loaded original.
                                CatPool.clone(controller.gameObject, 1, CatParent);
-                               var colleagueAnimator = CatPool.find(x => x.TypeId == cat.Id);
-                               colleagueAnimator.transform.position = CatPosition.transform.position;
-                               colleagueAnimator.gameObject.SetActive(true);
-                               ActiveCatAnimationController = colleagueAnimator;
+                               var pooledController = CatPool.find(x => x.TypeId == cat.Id);
+                               pooledController.transform.position = CatPosition.transform.position;
+                               pooledController.gameObject.SetActive(true);
+                               ActiveCatAnimationController = pooledController;
                            })
                            .AddTo(this);
                 }

@@ -27,19 +27,19 @@ namespace Zalriro
 				int index = i;
 				switch (UniqueComponent<gv>.Instance.EventPickUpRewardInfoList[i].Type) 
 				{
-					// Only type 4 entries are loaded as cats; other types leave their position
+					// Only Cat entries are loaded as cats; other types leave their position
 					// unchanged.
-					case 4:
+					case (int)gv.ItemType.Cat:
 					{
-						CatInfoLoader.load(UniqueComponent<gv>.Instance.EventPickUpRewardInfoList[i].ItemId).Subscribe(a =>
+						CatInfoLoader.load(UniqueComponent<gv>.Instance.EventPickUpRewardInfoList[i].ItemId).Subscribe(catInfo =>
 							{
-								CatPositions[index].GetComponent<Image>().sprite = a.Cat;
+								CatPositions[index].GetComponent<Image>().sprite = catInfo.Cat;
 
 								Text text = CatPositions[index].GetComponentInChildren<Text>();
 
 								if (text != null)
 								{
-									text.text = a.Name;
+									text.text = catInfo.Name;
 								}
 							}).AddTo(this);
 						break;

@@ -90,11 +90,7 @@ namespace Zalriro
             int zeroPlusCount = result.Where(x => x > referenceValues.OrderBy(y => Mathf.Abs(x - y)).First()).Count();
             // Each tap's distance to the nearest of the marks at 0, 2, 4, 6 and 8 s is averaged;
             // taps at 2.05 and 3.95 give 0.05.
-            var time = result.Select(x =>
-                {
-                    float nearestTime = referenceValues.Min(y => Mathf.Abs(x - y));
-                    return nearestTime;
-                }).Average() * (zeroPlusCount >= zeroMinusCount ? 1 : -1);
+            var time = result.Select(x => referenceValues.Min(y => Mathf.Abs(x - y))).Average() * (zeroPlusCount >= zeroMinusCount ? 1 : -1);
 
             // Scaled by 100 so an average offset of 0.123 s becomes 12, then clamped to the
             // -100..100 range.

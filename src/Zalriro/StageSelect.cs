@@ -74,7 +74,7 @@ namespace Zalriro
             }
             // Integer values are cast first so the ratio is fractional, e.g. 30 / 120 gives 0.25;
             // a MaxBeatGauge of 0 yields NaN or infinity.
-            BeatGauge.value = (float)stageInfo.CurrentBeatGauge / (float)stageInfo.MaxBeatGauge;
+            BeatGauge.value = (float)stageInfo.CurrentBeatGauge / stageInfo.MaxBeatGauge;
 
             // Throws if the stage id is missing from the dictionary, so the dictionaries must be
             // built from the same released stages that can be selected.
